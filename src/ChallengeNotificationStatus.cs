@@ -1,0 +1,10 @@
+/// <summary>
+/// The state of a challenge notification; the names are the server's status strings. A new
+/// invitation is pending, it is open once the challenge is taken up, or declined.
+/// </summary>
+public enum ChallengeNotificationStatus
+{
+    pending,
+    open,
+    declined
+}

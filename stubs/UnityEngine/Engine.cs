@@ -264,23 +264,25 @@ namespace UnityEngine
         internal static void Refresh(GameObject g)
         {
             if (building > 0 || !g || g.transform.root.gameObject.sceneId == -2) return;
-            foreach (var c in g.comps.ToArray())
-            {
-                var ps = c as ParticleSystem; if (ps != null) ps.OnActive(g.activeInHierarchy);
-                var mb = c as MonoBehaviour;
-                if (!mb) continue;
-                if (!mb.awoken && g.activeInHierarchy)
-                {
-                    mb.awoken = true; behaviours.Add(mb);
-                    Call(mb, Method(mb.GetType(), "Awake", 0));
-                }
-                if (!mb) continue;
-                bool on = mb.awoken && mb.enabled && g.activeInHierarchy;
-                if (on && !mb.live) { mb.live = true; Call(mb, Method(mb.GetType(), "OnEnable", 0)); }
-                else if (!on && mb.live) { mb.live = false; Call(mb, Method(mb.GetType(), "OnDisable", 0)); }
-                if (!g.activeInHierarchy) StopAll(mb);
-            }
+            foreach (var c in g.comps.ToArray()) Refresh(c, g);
             foreach (var t in g.transform.children.ToArray()) Refresh(t.gameObject);
+        }
+
+        internal static void Refresh(Component c, GameObject g)
+        {
+            var ps = c as ParticleSystem; if (ps != null) ps.OnActive(g.activeInHierarchy);
+            var mb = c as MonoBehaviour;
+            if (!mb) return;
+            if (!mb.awoken && g.activeInHierarchy)
+            {
+                mb.awoken = true; behaviours.Add(mb);
+                Call(mb, Method(mb.GetType(), "Awake", 0));
+            }
+            if (!mb) return;
+            bool on = mb.awoken && mb.enabled && g.activeInHierarchy;
+            if (on && !mb.live) { mb.live = true; Call(mb, Method(mb.GetType(), "OnEnable", 0)); }
+            else if (!on && mb.live) { mb.live = false; Call(mb, Method(mb.GetType(), "OnDisable", 0)); }
+            if (!g.activeInHierarchy) StopAll(mb);
         }
 
         internal static void Kill(Object o)

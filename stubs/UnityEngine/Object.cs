@@ -127,7 +127,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return _enabled; }
-            set { if (_enabled == value) return; _enabled = value; if (this is MonoBehaviour) Engine.Refresh(go); }
+            set { if (_enabled == value) return; _enabled = value; var mb = this as MonoBehaviour; if (mb != null && mb.awoken) Engine.Refresh(this, go); }
         }
         public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
     }

@@ -35,11 +35,11 @@ namespace Example
 
             // Layout (metres): the pitch runs along x, the striker's stumps at x = 2, the bowler runs up from -x.
             var bowler = Player3D("Bowler", "Bowler");
-            bowler.transform.position = new Vector3(-32, 0, 0);
-            bowler.transform.rotation = Quaternion.Euler(0, 90, 0);
             bowler.AddComponent<AudioSource>();
             bowler.AddComponent<Bowler>();
             FielderParts(bowler)._isBowler = true;
+            bowler.transform.position = new Vector3(-32, 0, 0);
+            bowler.transform.rotation = Quaternion.Euler(0, 90, 0);
             BowlerPrefab = Prefab(bowler);
 
             var bat = Player3D("Batsman", "Striker");
@@ -50,7 +50,7 @@ namespace Example
             var b = Go("Bat", bat.transform.Find(Hand).gameObject);
             b.AddComponent<BoxCollider>();
             b.AddComponent<AudioSource>();
-            b.AddComponent<Bat>();
+            b.AddComponent<Bat>()._shotType = ""; // as Unity's serializer leaves a public string
             var edge = Go("Edge", b);
             edge.AddComponent<BoxCollider>();
             edge.AddComponent<BatEdge>();
@@ -98,7 +98,9 @@ namespace Example
 
         static void BuildMatch(MatchKind kind)
         {
-            Go("SceneLoader").AddComponent<SceneLoader>()._stadiumPrefabs = _stadiums;
+            // The tutorial (one over, TutorialScoreManager) has its stadium in the scene; the others load theirs by stadium id.
+            if (kind == MatchKind.Tutorial) Go("Stadium");
+            else Go("SceneLoader").AddComponent<SceneLoader>()._stadiumPrefabs = _stadiums;
             var gc = Go("GameController", null, "GameController");
             var gm = gc.AddComponent<GameManager>();
             var score = gc.AddComponent<ScoreManager>();
@@ -127,7 +129,11 @@ namespace Example
             }
             var target = Go("WicketKeeperCollectTarget");
             target.transform.position = new Vector3(8, 0, 0);
-            target.AddComponent(typeof(GameManager).Assembly.GetType("WicketKeeperCollectPosition"));
+            var collect = target.AddComponent(typeof(GameManager).Assembly.GetType("WicketKeeperCollectPosition"));
+            // The keeper runs up to the stumps to take the throw, to the side the ball went (left is +z).
+            SetPrivate(collect, "_positionStraightShots", new Vector3(4, 0, 0));
+            SetPrivate(collect, "_positionLeftSideShots", new Vector3(4, 0, 1.5f));
+            SetPrivate(collect, "_positionRightSideShots", new Vector3(4, 0, -1.5f));
 
             var keeper = Player3D("WicketKeeper", "WicketKeeper");
             keeper.transform.position = new Vector3(10, 0, 0);
@@ -186,7 +192,8 @@ namespace Example
             gm._fieldingCamera.AddComponent<CinemachineVirtualCamera>();
 
             // HUD: booster slots (Animator) / Booster1..3 (Image, Button) / Icon (Image); score panels child(0)/child(0) Image and
-            // child(1)/child(1..4) Text; result panels with a WaitingForOpponent child; effects with a ParticleSystem child(0).
+            // child(1)/child(1..4) Text; effects with a ParticleSystem child(0). The result panel (shown once the HUD is gone) holds
+            // the players' results, each with a hidden WaitingForOpponent label.
             var hud = Go("HUD", gc);
             gm._hud = hud;
             var icons = Enumerable.Range(1, 3).Select(i =>
@@ -212,12 +219,15 @@ namespace Example
                     Kid<Text>(info, "Text" + j);
                 return p;
             }).ToArray();
+            gm._resultPanel = Hidden(Go("ResultPanel", gc));
+            gm._resultPanel.AddComponent<UIController>();
             var results = panels.Select((p, i) =>
             {
-                var r = Kid<PlayerResult>(hud, "Result" + i);
-                Kid<Text>(r.gameObject, "WaitingForOpponent").gameObject.SetActive(i > 0);
+                var r = Kid<PlayerResult>(gm._resultPanel, "Result" + i);
+                Hidden(Kid<Text>(r.gameObject, "WaitingForOpponent").gameObject);
                 r._playerRuns = Kid<Text>(Go("Runs", r.gameObject), "Value");
                 r._playerWicketsLost = Kid<Text>(Go("Wickets", r.gameObject), "Value");
+                r._readyForRematch = Kid<Text>(Kid<Image>(r.gameObject, "Rematch").gameObject, "Value");
                 return r;
             }).ToArray();
             score._playerScorePanels = ai._playerScorePanels = challenge._playerScorePanels = tutorial._playerScorePanels = panels;

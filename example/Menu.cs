@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.GameAssets.Scripts.BOs;
 using SocketIO;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Example
@@ -131,6 +132,8 @@ namespace Example
             Hidden(Kid<Text>(loading, "Message").gameObject);
             menu._loadingPanel = loading;
 
+            // The camera a dragged booster follows (BoosterDragHandler.OnDrag).
+            Go("Main Camera", null, "MainCamera").AddComponent<Camera>();
             menu._inventoryPanel = Inventory(root, out menu._inventoryContent);
             menu._boostersContent = Go("BoostersContent", root).transform;
 
@@ -158,6 +161,7 @@ namespace Example
             menu._dailyRewardValues = new[] { 50, 100, 200, 500 };
 
             var edit = Go("AvatarAndJersey", root);
+            Kid<Button>(edit, "Jersey");
             menu._displayPics = Named<Sprite>(Avatars, 1);
             menu._displayPicSelection = Enumerable.Range(0, Avatars + 1).Select(i => Kid<Image>(Kid<Image>(edit, "DP" + i).gameObject, "Image")).ToArray();
             menu._jerseyPics = Named<Sprite>(Jerseys, 0);
@@ -176,6 +180,13 @@ namespace Example
             menu._dailyLeaderboardName = Kid<Text>(Go("DailyHeader", board), "Name");
             menu._myRankDetails = Row("MyRank", "ProfilePic");
             menu._myRankDetails.transform.SetParent(Go("MyRankHolder", board).transform);
+            // The dropdowns call their menu methods on a change of value, as wired in the inspector.
+            menu._leaderboardDropdown = Choice(board, "Boards", menu.ChangeLeaderboard);
+            var settings = Go("Settings", root);
+            menu._volume = Choice(settings, "Sound", () => menu.SetAudioMute(menu._volume));
+            menu._quality = Choice(settings, "Quality", () => menu.SetQualitySetting(menu._quality));
+            menu._language = Choice(settings, "Language", () => menu.SetLanguageSetting(menu._language));
+            menu._commentry = Choice(settings, "Commentary", () => menu.SetCommentrySetting(menu._commentry));
 
             menu._helpPagesPanel = Go("HelpPages", root);
             for (int i = 1; i <= 6; i++)
@@ -221,6 +232,13 @@ namespace Example
                 Kid<BoosterDropHandler>(inv, "Slot" + i);
             content = Go("Content", inv).transform;
             return inv;
+        }
+
+        static Dropdown Choice(GameObject parent, string name, UnityAction changed)
+        {
+            var d = Kid<Dropdown>(parent, name);
+            d.onValueChanged.AddListener(changed);
+            return d;
         }
 
         static GameObject TabHolder(string name, GameObject parent)

@@ -168,7 +168,7 @@ namespace Example
             return o;
         }
 
-        // Gives every unset inspector reference of an engine-object type, on every MonoBehaviour under root, a fresh placeholder:
+        // Gives every unset inspector string "" (as the engine loads it) and every unset inspector reference of an engine-object type, on every MonoBehaviour under root, a fresh placeholder:
         // a child object (GameObjects start inactive; panels and pop-ups get a UIController), an asset, or 5 of them for an array.
         // References to the game's own components are set by the builders.
         public static void Fill(GameObject root)
@@ -181,6 +181,11 @@ namespace Example
                     {
                         if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(HideInInspector)) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(mb) != null)
                             continue;
+                        if (f.FieldType == typeof(string))
+                        {
+                            f.SetValue(mb, "");
+                            continue;
+                        }
                         var et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
                         if (!typeof(UnityEngine.Object).IsAssignableFrom(et) || et.IsAbstract || et.Assembly != typeof(GameObject).Assembly)
                             continue;

@@ -66,6 +66,7 @@ public class AIPlayer {
 				_offsets [UnityEngine.Random.Range (0, _offsets.GetLength (0))];
 			// clearing the previous run sequence
 			Array.Clear (runSequence, 0, runSequence.Length);
+			_sequenceGenerated = false;
 			// The target must lie in 0..36 (six balls of at most 6) or the search never ends. The
 			// array is filled in place and returned.
 			runSequence = GenerateRunSequence (runSequence);

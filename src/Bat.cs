@@ -44,6 +44,7 @@ public class Bat : MonoBehaviour
     public void setBall(GameObject ball)
     {
         _ball = ball;
+        GetComponentInChildren<BatEdge>()._ball = ball;
     }
     
     

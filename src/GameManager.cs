@@ -414,10 +414,10 @@ public class GameManager : MonoBehaviour
                 _batsman.GetComponent<Batsman>().Reset();
                 _ball.GetComponent<Ball>().Reset(_currentBowler);
 
-                // Bowling data is read by the ball index within the over, 0 to 5.
-                _bowlingPositionMarker.transform.localPosition = new Vector3(xPosition[_ballsPlayed], _bowlingPositionMarker.transform.localPosition.y, zPosition[_ballsPlayed]);
-                _ball.GetComponent<Ball>().speed = _speed[_ballsPlayed];
-                _ball.GetComponent<Ball>().swing = _swingOrSpin[_ballsPlayed];
+                // Bowling data is read by the delivery's index in the match: over * 6 + ball.
+                _bowlingPositionMarker.transform.localPosition = new Vector3(xPosition[_currentOver * 6 + _ballsPlayed], _bowlingPositionMarker.transform.localPosition.y, zPosition[_currentOver * 6 + _ballsPlayed]);
+                _ball.GetComponent<Ball>().speed = _speed[_currentOver * 6 + _ballsPlayed];
+                _ball.GetComponent<Ball>().swing = _swingOrSpin[_currentOver * 6 + _ballsPlayed];
 
                 _isDeliveryOngoing = true;
 

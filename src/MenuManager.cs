@@ -1061,6 +1061,7 @@ public class MenuManager : MonoBehaviour
 			else if(_loadingGiftsError)
 			{
 				ErrorOpeningGift();
+				DisableGiftsLoadingPanel();
 			}
 		}
 		
@@ -2467,6 +2468,7 @@ public class MenuManager : MonoBehaviour
 		_loadingPanel.transform.GetChild(2).gameObject.SetActive(false);
 		_loadingPanel.transform.GetChild(1).gameObject.SetActive(true);
 		_networkManager.GetComponent<NetworkManager>()._acceptedChallengeMatchDetails = null;
+		SessionManager._selectedGame = _stadiums.Find("General").GetComponent<GameInfo>();
 		// The friend must exist in the friends dictionary under this id, which is the id given to
 		// the row's object.
 		GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>().StartChallengeMatch(SessionManager.GetFriends()[friendId]);
@@ -2482,6 +2484,7 @@ public class MenuManager : MonoBehaviour
 		_loadingPanel.transform.GetChild(2).gameObject.SetActive(false);
 		_loadingPanel.transform.GetChild(1).gameObject.SetActive(true);
 		string challengeMatchId = SessionManager._playerChallengeNotifications[challengeMatchNotificationID].challenge_match_id.ToString();
+		SessionManager._selectedGame = _stadiums.Find("General").GetComponent<GameInfo>();
 		GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>().AcceptChallengeMatch(
 			challengeMatchId, SessionManager._playerChallengeNotifications[challengeMatchNotificationID].challenger_name);		
 	}

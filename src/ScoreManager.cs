@@ -27,7 +27,7 @@ public class ScoreManager : MonoBehaviour
 
     private void Awake()
     {
-        enabled = !SessionManager._isAIGame && !SessionManager._isChallengeMatch;  // Disable score manager in singleplayer mode
+        enabled = !SessionManager._isAIGame && !SessionManager._isChallengeMatch && !GetComponent<GameManager>()._isPractice && !GetComponent<GameManager>()._isTutorialMatch;  // Disable score manager in singleplayer mode
         _socketManager = GameObject.FindWithTag("NetworkManager").GetComponent<SocketManager>();
     }
 

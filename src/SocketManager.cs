@@ -47,6 +47,7 @@ public class SocketManager : MonoBehaviour
         socket.On("GET_SHOP_ITEMS", OnGetShopItems);
         socket.On("GET_PLAYER_BOOSTER_INFO", OnGetPlayerBoosterInfo);
         socket.On("MATCH_CREATED", OnCreateMatch);
+        socket.On("SUBMIT_MATCH_INFO", OnSubmitMatchInformation);
         socket.On("SUBMIT_PLAYER_PERFORMANCE", OnSubmitPerformanceInformation);
         socket.On("ZEALCOINS_UPDATED", OnZealCoinsUpdated);
         socket.On("FETCH_FRIENDS", OnFetchFriends);
@@ -283,6 +284,7 @@ public class SocketManager : MonoBehaviour
             if (_boosterUpgradeCallback != null)
             {
                 _boosterUpgradeCallback(false);
+                _boosterUpgradeCallback = null;
             }
         }
         else

@@ -23,6 +23,7 @@ public static class World
         FB.LogOut();
         FBSettings.Friends = new Dictionary<string, string>();
         FB.Canvas.PayWillSucceed = false;
+        FB.LastShare = null;
         UnityPurchasing.PurchasesSucceed = false;
         Advertisement.NextResult = ShowResult.Finished;
         foreach (FieldInfo f in typeof(SessionManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -160,8 +160,12 @@ namespace Facebook.Unity
             return new Result(values) { Error = error, Texture = picture };
         }
 
+        // Stand-in only (tests): the title and description of the last link shared.
+        public static string[] LastShare;
+
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
         {
+            LastShare = new[] { contentTitle, contentDescription };
             Answer(callback, () => new Result(Done()));
         }
 

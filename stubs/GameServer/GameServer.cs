@@ -169,6 +169,7 @@ public class GameServer
                 break;
             case "SUBMIT_MATCH_INFO":
                 SubmitMatch(d);
+                Send(s, ev, new JsonObject { ["match_id"] = I(d, "match_id") });
                 break;
             case "SUBMIT_PLAYER_PERFORMANCE":
                 Performance(d);

@@ -33,7 +33,11 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().ToArray();
+            var found = new List<T>();
+            foreach (var g in Engine.objects)
+                foreach (var c in g.comps)
+                    if (c is T && !g.destroyed && g.activeInHierarchy && g.transform.root.gameObject.sceneId != -2) found.Add((T)(object)c);
+            return found.ToArray();
         }
 
         public static T Instantiate<T>(T original) where T : Object { return Engine.Clone(original, null, null); }

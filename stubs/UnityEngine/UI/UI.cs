@@ -56,7 +56,10 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        public int value { get; set; }
+        int v;
+        // A change of value raises onValueChanged (its listeners are wired in the scene, as in the inspector).
+        public UnityEvent onValueChanged { get; set; } = new UnityEvent();
+        public int value { get { return v; } set { if (v == value) return; v = value; onValueChanged.Invoke(); } }
         public void RefreshShownValue() { }
     }
 }

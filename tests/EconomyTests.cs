@@ -62,11 +62,6 @@ public class EconomyTests
         drag.OnEndDrag(e);
     }
 
-    static string[] Active()
-    {
-        return new[] { SessionManager.ActiveBooster1, SessionManager.ActiveBooster2, SessionManager.ActiveBooster3 };
-    }
-
     static GameInfo General { get { return Scenes.StadiumCards().Single(c => c.name == "General"); } }
 
     // The inventory's confirm button: matchmaking, then the AI match of the waiting screen.
@@ -91,7 +86,7 @@ public class EconomyTests
         Assert.Equal(Text("BOOSTERS_MAX_SELECTED"), Popup(() => Tap(menu, "4")));
         Drag(menu, "5", "Slot3");
         Assert.Equal(Text("BOOSTER_ALREADY_ACTIVE"), Popup(() => Drag(menu, "1", "Slot2")));
-        Assert.Equal(new[] { "1", "2", "5" }, Active());
+        Assert.Equal(new[] { "1", "2", "5" }, new[] { SessionManager.ActiveBooster1, SessionManager.ActiveBooster2, SessionManager.ActiveBooster3 });
 
         GameManager gm = Play(menu);
         Assert.Equal(new[] { "1", "2", "5" }, new[] { gm._boosterButton1, gm._boosterButton2, gm._boosterButton3 }.Select(b => b.sprite.name));

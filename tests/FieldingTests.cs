@@ -27,7 +27,7 @@ public class FieldingTests
     void StartMatch()
     {
         World.StartToMenu();
-        UnityEngine.Random.InitState(1); // the match's draws (bowling plan, field, shot forces) are then the same each run
+        UnityEngine.Random.InitState(1); // the match's draws (bowling plan, field) are then the same each run
         SessionManager._selectedGame = Scenes.StadiumCards().Single(c => c.name == "General");
         var network = GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
         network._stadiumId = SessionManager._selectedGame.Id.ToString();
@@ -37,6 +37,8 @@ public class FieldingTests
     }
 
     // The next ball: run-up triggers, release, bounce on the pitch, then the bat meets it (a dead bat) with the chosen shot.
+    // The bat draws the shot's force from ranges; re-seeding at contact makes each shot fly the same whatever came
+    // before (with 6 the lofted drive goes between the deep fielders and the slog drops to the bowler).
     void Deliver(string shot, bool landing = true)
     {
         Assert.True(Engine.RunUntil(() => Get<bool>(gm, "_isDeliveryOngoing"), 30));
@@ -55,6 +57,7 @@ public class FieldingTests
         var bat = GameObject.Find("Bat").GetComponent<Bat>();
         bat._shotType = shot;
         ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        UnityEngine.Random.InitState(6);
         Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
         Raise(ball, "OnCollisionEnter", new Collision(bat.gameObject));
         lands = landing;
@@ -171,14 +174,14 @@ public class FieldingTests
     {
         StartMatch();
         var commentary = gm.commentry;
-        Deliver("backfootsdair", landing: false);
+        Deliver("backfootsdair", landing: false); // no ground contact before the rope
         Assert.True(Play(DeliveryOver));
         Assert.Equal("6/0", Score(3));
         Assert.True(Get<GameObject>(gm, "_sixEffect").activeSelf);
         Assert.True(GameObject.Find("CrowdCheer").GetComponent<AudioSource>().isPlaying);
         Assert.Contains(commentary._audioSource.clip, commentary._sixClips);
 
-        Deliver("backfootsdair");
+        Deliver("backfootsdair"); // lands, then runs over the rope
         Assert.True(Play(DeliveryOver));
         Assert.Equal("10/0", Score(3));
         Assert.True(Get<GameObject>(gm, "_fourEffect").activeSelf);
@@ -186,7 +189,7 @@ public class FieldingTests
 
         for (int wicket = 1; wicket <= 3; wicket++)
         {
-            Deliver("slogmidwick");
+            Deliver("slogmidwick"); // lofted back to the bowler
             Fielder catcher = null;
             Assert.True(Play(() => (catcher = Collector()) != null));
             Assert.True(catcher.GetComponent<Animator>().GetBool("iswicket"));

@@ -62,7 +62,6 @@ public class EconomyTests
         drag.OnEndDrag(e);
     }
 
-    static GameInfo General { get { return Scenes.StadiumCards().Single(c => c.name == "General"); } }
 
     // The inventory's confirm button: matchmaking, then the AI match of the waiting screen.
     static GameManager Play(MenuManager menu)
@@ -78,7 +77,7 @@ public class EconomyTests
     public void ChosenBoostersReachTheMatchAndAreDeducted()
     {
         MenuManager menu = LogIn();
-        menu.ShowInventory(General);
+        menu.ShowInventory(World.Card("General"));
         Assert.Equal(SessionManager.PlayerInfo.boosters.Keys.Select(k => k.ToString()), menu._inventoryContent.GetComponentsInChildren<Booster>().Select(b => b.name));
         Assert.Equal("3", Card(menu._inventoryContent, "1").boosterUsability.text);
         foreach (string id in new[] { "1", "2", "3" })
@@ -155,7 +154,7 @@ public class EconomyTests
     public void FinishedMatchAddsARewardThatTheAdPays()
     {
         MenuManager menu = LogIn();
-        menu.ShowInventory(General);
+        menu.ShowInventory(World.Card("General"));
         GameManager gm = Play(menu);
         Assert.True(Engine.RunUntil(() => gm.xPosition.Length > 0, 20f));
         for (int i = 0; i < gm._totalOvers * 6; i++)

@@ -16,7 +16,6 @@ public class FieldingTests
     bool lands;
 
     static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, Any).GetValue(o); }
-    static void Raise(Component c, string message, object arg) { c.GetType().GetMethod(message, Any).Invoke(c, new[] { arg }); }
     static bool Holds(Component who, Ball b) { for (var t = b.transform; t; t = t.parent) if (t == who.transform) return true; return false; }
     Fielder[] Fielders { get { return gm._fieldingControl._fielders; } }
     Fielder Collector() { return Fielders.FirstOrDefault(f => Get<bool>(f, "_isCollecting")); }
@@ -28,12 +27,7 @@ public class FieldingTests
     {
         World.StartToMenu();
         UnityEngine.Random.InitState(1); // the match's draws (bowling plan, field) are then the same each run
-        SessionManager._selectedGame = Scenes.StadiumCards().Single(c => c.name == "General");
-        var network = GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
-        network._stadiumId = SessionManager._selectedGame.Id.ToString();
-        network.StartAIMatch(ai => { });
-        Assert.True(Engine.RunUntil(() => GameManager.GameManagerObject, 30));
-        gm = GameManager.GameManagerObject;
+        gm = World.StartAIMatch("General");
     }
 
     // The next ball: run-up triggers, release, bounce on the pitch, then the bat meets it (a dead bat) with the chosen shot.
@@ -47,19 +41,19 @@ public class FieldingTests
         {
             var t = GameObject.Find(n);
             Assert.True(Engine.RunUntil(() => bowler.transform.position.x >= t.transform.position.x, 10));
-            Raise(bowler, "OnTriggerEnter", t.GetComponent<Collider>());
+            World.Raise(bowler, "OnTriggerEnter", t.GetComponent<Collider>());
         }
         bowler.ThrowBall();
         ball = UnityEngine.Object.FindObjectOfType<Ball>();
         Assert.True(Engine.RunUntil(() => ball.transform.position.x >= GameObject.Find("BowlingPositionMarker").transform.position.x, 5));
-        Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Pitch")));
+        World.Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Pitch")));
         Assert.True(Engine.RunUntil(() => ball.transform.position.x >= 0.5f, 5));
         var bat = GameObject.Find("Bat").GetComponent<Bat>();
         bat._shotType = shot;
         ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
         UnityEngine.Random.InitState(6);
-        Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
-        Raise(ball, "OnCollisionEnter", new Collision(bat.gameObject));
+        World.Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
+        World.Raise(ball, "OnCollisionEnter", new Collision(bat.gameObject));
         lands = landing;
     }
 
@@ -74,7 +68,7 @@ public class FieldingTests
                 if (f._isActive && !Get<bool>(f, "_isCollecting")) f.GetComponent<Animator>().SetState("Chase", 0);
                 var d = ball.transform.position - f._catchOrCollectTrigger.transform.position;
                 if (f._catchOrCollectTrigger.activeInHierarchy && !ball.transform.parent && d.y > 0.1f && d.y < 2.5f && new Vector2(d.x, d.z).magnitude < 1.5f)
-                    Raise(f._catchOrCollectTrigger.GetComponent<FielderTrigger>(), "OnTriggerEnter", ball.GetComponent<Collider>());
+                    World.Raise(f._catchOrCollectTrigger.GetComponent<FielderTrigger>(), "OnTriggerEnter", ball.GetComponent<Collider>());
             }
             var keeper = gm._wicketKeeper.GetComponent<WicketKeeper>();
             var wk = keeper.GetComponent<Animator>();
@@ -86,7 +80,7 @@ public class FieldingTests
             if (lands && !ball.transform.parent && ball.transform.position.y <= 0.1f && body && body.velocity.y < 0)
             {
                 lands = false;
-                Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Grass")));
+                World.Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Grass")));
             }
             return until();
         }, seconds);

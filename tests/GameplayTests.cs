@@ -24,19 +24,7 @@ public class GameplayTests
             SessionManager.ActiveBooster2 = b[1];
             SessionManager.ActiveBooster3 = b[2];
         }
-        var card = Scenes.StadiumCards().Single(c => c.name == stadium);
-        SessionManager._selectedGame = card;
-        var nm = GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
-        nm._stadiumId = card.Id.ToString();
-        nm.StartAIMatch(ai => { });
-        Assert.True(Engine.RunUntil(() => GameManager.GameManagerObject != null, 30f), "the match did not load");
-        return GameManager.GameManagerObject;
-    }
-
-    // Raises an engine message (trigger, collision, animation event) on one component.
-    static void Raise(Component c, string message, params object[] args)
-    {
-        c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, args);
+        return World.StartAIMatch(stadium);
     }
 
     // Waits for the next delivery's reset: the ball back in the bowler's hand.
@@ -58,10 +46,10 @@ public class GameplayTests
             var t = GameObject.Find(name);
             Assert.True(Engine.RunUntil(() => bowler.transform.position.x >= t.transform.position.x, 10f), "the bowler did not reach " + name);
             if (name == "jump" && beforeJump != null) beforeJump();
-            Raise(bowler, "OnTriggerEnter", t.GetComponent<Collider>());
+            World.Raise(bowler, "OnTriggerEnter", t.GetComponent<Collider>());
             if (name == "jump" && afterJump != null) afterJump();
         }
-        Raise(bowler, "ThrowBall");
+        World.Raise(bowler, "ThrowBall");
         return UnityEngine.Object.FindObjectOfType<Ball>();
     }
 
@@ -70,8 +58,8 @@ public class GameplayTests
     {
         Assert.True(Engine.RunUntil(() => ball.transform.position.x >= bat.transform.position.x, 5f), "the ball did not reach the bat");
         var rb = ball.GetComponent<Rigidbody>();
-        Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
-        Raise(ball, "OnCollisionEnter", new Collision(bat.gameObject));
+        World.Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
+        World.Raise(ball, "OnCollisionEnter", new Collision(bat.gameObject));
         Vector3 v = rb.velocity;
         Engine.Step();
         return (rb.velocity - v) / Step;
@@ -119,7 +107,7 @@ public class GameplayTests
         Vector3 v = ball.GetComponent<Rigidbody>().velocity;
         Assert.Equal(gm._speed[6] * Step, v.magnitude, 1);
         Assert.True(Vector3.Angle(v, marker.position - ball.transform.position) < 1);
-        Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Pitch")));
+        World.Raise(ball, "OnCollisionEnter", new Collision(GameObject.Find("Pitch")));
         Assert.Equal(v.z + gm._swingOrSpin[6], ball.GetComponent<Rigidbody>().velocity.z, 3);
     }
 
@@ -180,7 +168,7 @@ public class GameplayTests
         Vector3 f = Hit(ball, GameObject.Find("Edge").GetComponent<BatEdge>()) * ball.GetComponent<Rigidbody>().mass;
         Assert.InRange(f.z, 499, 901);
         var rb = ball.GetComponent<Rigidbody>();
-        Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
+        World.Raise(bat, "OnCollisionEnter", new Collision(ball.gameObject));
         Vector3 v = rb.velocity;
         Engine.Step();
         Assert.Equal(v.z, rb.velocity.z, 3);
@@ -207,9 +195,9 @@ public class GameplayTests
         Ball ball = Deliver(gm);
         Hit(ball, bat);
         var fielder = gm._fieldingControl._fielders[0];
-        Raise(fielder._catchOrCollectTrigger.GetComponent<FielderTrigger>(), "OnTriggerEnter", ball.GetComponent<Collider>());
-        Raise(fielder, "CollectBall");
-        Raise(fielder, "Celebrate");
+        World.Raise(fielder._catchOrCollectTrigger.GetComponent<FielderTrigger>(), "OnTriggerEnter", ball.GetComponent<Collider>());
+        World.Raise(fielder, "CollectBall");
+        World.Raise(fielder, "Celebrate");
         Assert.True(Engine.RunUntil(() => !ball.gameObject.activeSelf, 5f));
         Assert.False(gm._wicketImmunity);
         Assert.Equal("deactivate", slot(gm._boosterButton3));

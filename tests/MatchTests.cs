@@ -10,11 +10,6 @@ using Xunit;
 
 public class MatchTests
 {
-    static NetworkManager Network()
-    {
-        return GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
-    }
-
     // From the menu's General stadium card to the waiting screen (a logged-in player signs up first and starts from the
     // booster inventory).
     static LoadingManager Matchmake(bool loggedIn)
@@ -25,7 +20,7 @@ public class MatchTests
             menu.FBSignUp();
             Assert.True(Engine.RunUntil(() => SessionManager.PlayerInfo != null && !menu._loadingPanel.activeSelf, 30f), "sign-up did not finish");
         }
-        menu.ShowInventory(Scenes.StadiumCards().Single(c => c.name == "General"));
+        menu.ShowInventory(World.Card("General"));
         if (loggedIn)
             menu.StartMatchUp();
         Engine.Step();
@@ -100,8 +95,8 @@ public class MatchTests
         PhotonNetwork.AddRemotePlayer("", null);
         Engine.Step();
         Assert.False(PhotonNetwork.room.IsVisible);
-        Assert.Equal("1", Network()._stadiumId);
-        Assert.NotNull(Network()._player.GetComponent<Player>().matchInfo);
+        Assert.Equal("1", World.Network()._stadiumId);
+        Assert.NotNull(World.Network()._player.GetComponent<Player>().matchInfo);
     }
 
     // J8: alone at 5-10 s left, the waiting screen leaves the room and shows a fetched AI opponent; a logged-in player's
@@ -118,7 +113,7 @@ public class MatchTests
         Assert.Equal("2", lm.normalOpponentInfo.level.text);
         Assert.Equal("1", lm.normalOpponentInfo.profilePic.sprite.name);
         Assert.Contains(GameServer.Instance.Received, r => r.StartsWith("FETCH_AI_PLAYER"));
-        Assert.Equal("1", Network()._aiMatchId);
+        Assert.Equal("1", World.Network()._aiMatchId);
 
         Assert.True(Engine.RunUntil(() => GameManager.GameManagerObject != null, 10f));
         var ai = GameManager.GameManagerObject.GetComponent<AIScoreManager>();

@@ -10,22 +10,9 @@ using Xunit;
 
 public class MenuTests
 {
-    // The connect-to-Facebook button, as a guest presses it on the menu; waits for the filled profile.
-    static MenuManager LogIn(MenuManager menu)
-    {
-        menu.FBSignUp();
-        Assert.True(Engine.RunUntil(() => SessionManager.PlayerInfo != null && !menu._loadingPanel.activeSelf, 30f), "sign-up did not finish");
-        return menu;
-    }
-
     static string[] Names(Transform list)
     {
         return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Name").GetComponent<Text>().text).ToArray();
-    }
-
-    static NetworkManager Network()
-    {
-        return GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
     }
 
     // J23: Facebook friends who play are listed by war points; "View" shows a friend's card.
@@ -36,7 +23,7 @@ public class MenuTests
         GameServer.Instance.AddPlayer("201", "Asha").total_war_points = 30;
         GameServer.Instance.AddPlayer("202", "Ravi").total_war_points = 50;
         FBSettings.Friends = new Dictionary<string, string> { { "201", "Asha" }, { "202", "Ravi" }, { "203", "Not Playing" } };
-        LogIn(menu);
+        World.SignUp(menu);
         Assert.True(Engine.RunUntil(() => SessionManager.GetFriends() != null, 2f));
 
         menu.PopulateWarriorsInfo();
@@ -52,17 +39,17 @@ public class MenuTests
     [Fact]
     public void InviteOpensTheAppInviteDialogUntilItAnswers()
     {
-        MenuManager menu = LogIn(World.StartToMenu());
+        MenuManager menu = World.SignUp(World.StartToMenu());
         var log = new List<string>();
         Application.LogCallback keep = (m, s, t) => log.Add(m);
         Application.logMessageReceived += keep;
 
         menu.InviteFBFriends();
-        Assert.True(Network()._isFBScreenEnabled);
+        Assert.True(World.Network()._isFBScreenEnabled);
         Engine.Run(0.2f);
         Application.logMessageReceived -= keep;
 
-        Assert.False(Network()._isFBScreenEnabled);
+        Assert.False(World.Network()._isFBScreenEnabled);
         Assert.Contains(log, m => m.StartsWith("Invite success!"));
     }
 
@@ -76,7 +63,7 @@ public class MenuTests
         server.AddPlayer("301", "Asha").daily_runs["1" + today] = 40;
         server.AddPlayer("302", "Ravi").daily_runs["1" + today] = 75;
         server.AddPlayer("303", "Top").total_war_points = 900;
-        LogIn(menu);
+        World.SignUp(menu);
 
         menu.LockedPopUp(GameObject.Find("Leaderboards"));
         Assert.True(Engine.RunUntil(() => menu._dailyLeaderboardContent.childCount == 2, 2f));
@@ -108,7 +95,7 @@ public class MenuTests
         other.matches_played = 9;
         other.wins = 7;
         other.star_level = 7;
-        LogIn(menu);
+        World.SignUp(menu);
         menu.LockedPopUp(GameObject.Find("Leaderboards"));
         menu._leaderboardDropdown.value = 0;
 
@@ -136,7 +123,7 @@ public class MenuTests
         me.total_runs = 250;
         me.form = "W,L,W";
         me.star_level = 3;
-        LogIn(menu);
+        World.SignUp(menu);
 
         menu.LockedPopUp(GameObject.Find("PlayerInfo"));
         Assert.True(menu._profilePanel.activeSelf);
@@ -164,11 +151,11 @@ public class MenuTests
     {
         MenuManager menu = World.StartToMenu();
         GameServer.Instance.AddPlayer(FBSettings.UserId, FBSettings.UserName).matches_played = 6;
-        LogIn(menu);
+        World.SignUp(menu);
 
         Assert.True(menu._rateUsPopUp.activeSelf);
         menu.RateUs();
-        Assert.Equal(Network()._gameLink, Application.lastOpenedURL);
+        Assert.Equal(World.Network()._gameLink, Application.lastOpenedURL);
         Assert.Equal(1, PlayerPrefs.GetInt("hasRated"));
 
         menu.ShowAchievements();
@@ -212,7 +199,7 @@ public class MenuTests
     [Fact]
     public void HelpPagesTurnAndLinksSoundsAndPopUpsWork()
     {
-        MenuManager menu = LogIn(World.StartToMenu());
+        MenuManager menu = World.SignUp(World.StartToMenu());
         Func<string> page = () => Enumerable.Range(0, 6).Select(i => menu._helpPagesPanel.transform.GetChild(i)).Single(t => t.gameObject.activeSelf).name;
         menu.ResetHelpPage();
         for (int i = 0; i < 5; i++)

@@ -31,7 +31,7 @@ public class MultiplayerTests
     // Picks a stadium card (and, signed in, no boosters) and waits for the room matchmaking creates (J7).
     static void ToRoom(MenuManager menu, string card)
     {
-        menu.ShowInventory(Scenes.StadiumCards().Single(c => c.name == card));
+        menu.ShowInventory(World.Card(card));
         menu.StartMatchUp();
         Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 15f));
     }

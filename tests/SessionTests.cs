@@ -13,11 +13,6 @@ using Xunit;
 
 public class SessionTests
 {
-    static NetworkManager Network()
-    {
-        return GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
-    }
-
     static void ClickOk(NetworkManager network)
     {
         network._popUpOkButton.GetComponent<Button>().onClick.Invoke();
@@ -29,18 +24,6 @@ public class SessionTests
         return Object.FindObjectOfType<LoadingManager>() != null;
     }
 
-    // The connect-to-Facebook button: the menu waits for the profile, its picture and the filled panels.
-    static void SignUp(MenuManager menu)
-    {
-        menu.FBSignUp();
-        Assert.True(Engine.RunUntil(() => SessionManager.PlayerInfo != null && !menu._loadingPanel.activeSelf, 30f), "sign-up did not finish");
-    }
-
-    static GameInfo Card(string name)
-    {
-        return Scenes.StadiumCards().Single(c => c.name == name);
-    }
-
     // J2: a lost socket or Photon connection shows DISCONNECT; OK goes back through "Loading" to a new session.
     [Theory]
     [InlineData(false)]
@@ -48,7 +31,7 @@ public class SessionTests
     public void LostConnectionShowsDisconnectAndOkStartsOver(bool photon)
     {
         World.StartToMenu();
-        NetworkManager network = Network();
+        NetworkManager network = World.Network();
         if (photon) PhotonNetwork.SimulateDisconnect(); else GameServer.Instance.DisconnectAll();
 
         Assert.True(Engine.RunUntil(() => network._popUp.activeSelf, 10f));
@@ -76,7 +59,7 @@ public class SessionTests
         Engine.Step();
         tool.SendMessage();
 
-        NetworkManager network = Network();
+        NetworkManager network = World.Network();
         Assert.True(Engine.RunUntil(() => network._popUp.activeSelf, 5f));
         Assert.Equal("Maintenance at noon", network._popUpMessage.text);
         ClickOk(network);
@@ -91,9 +74,9 @@ public class SessionTests
         World.Fresh();
         GameServer.Instance.Version = Scenes.NetworkManagerPrefab.GetComponent<SocketManager>().serverVersion + 1;
         SceneManager.LoadScene("Loading");
-        Assert.True(Engine.RunUntil(() => GameObject.FindWithTag("NetworkManager") && Network()._popUp.activeSelf, 20f));
+        Assert.True(Engine.RunUntil(() => GameObject.FindWithTag("NetworkManager") && World.Network()._popUp.activeSelf, 20f));
 
-        NetworkManager network = Network();
+        NetworkManager network = World.Network();
         Assert.Equal("A new version of the game is available.\nPlease update to continue.", network._popUpMessage.text.Replace(System.Environment.NewLine, "\n"));
         Assert.False(network._popUpOkButton.activeSelf);
         Assert.True(network._popUpUpdateButton.activeSelf);
@@ -133,7 +116,7 @@ public class SessionTests
         record.wins = 7;
         record.total_runs = 300;
 
-        SignUp(menu);
+        World.SignUp(menu);
 
         JsonNode sent = JsonNode.Parse(GameServer.Instance.Received.Single(r => r.StartsWith("SIGN_UP ")).Substring(8));
         Assert.Equal(FBSettings.UserId, (string)sent["uid"]);
@@ -179,13 +162,13 @@ public class SessionTests
     public void GuestPicksAStadiumIntoMatchmaking()
     {
         World.StartToMenu();
-        GameInfo tournament = Card("FourPlayerTournament"), chepauk = Card("Chepauk");
+        GameInfo tournament = World.Card("FourPlayerTournament"), chepauk = World.Card("Chepauk");
         Assert.Equal("250", tournament._entryFees.text);
         Assert.Equal("800", tournament._rewardAmount.text);
         Assert.Equal("Four Player Tournament", tournament._stadiumAlias.text);
         Assert.Equal("1000", chepauk._maxWarPoint.text);
         Assert.True(chepauk.transform.Find("Lock").gameObject.activeSelf);
-        Assert.False(Card("General").transform.Find("Lock").gameObject.activeSelf);
+        Assert.False(World.Card("General").transform.Find("Lock").gameObject.activeSelf);
 
         MenuManager.Instance.ShowInventory(chepauk);
         Assert.True(Engine.RunUntil(() => GameObject.FindWithTag("LoadingManager"), 5f)); // the "Waiting" scene
@@ -198,7 +181,7 @@ public class SessionTests
     {
         MenuManager menu = World.StartToMenu();
         PlayerPrefs.SetInt("zealCoins", 50);
-        menu.ShowInventory(Card("General"));
+        menu.ShowInventory(World.Card("General"));
         Engine.Run(0.5f);
         Assert.True(menu._popUpPanel.activeSelf);
         Assert.Equal("You do not have enough coins.", menu._popUpMessage.text);
@@ -211,8 +194,8 @@ public class SessionTests
     {
         MenuManager menu = World.StartToMenu();
         GameServer.Instance.AddPlayer(FBSettings.UserId, FBSettings.UserName).war_points["2"] = 40;
-        SignUp(menu);
-        GameInfo chepauk = Card("Chepauk");
+        World.SignUp(menu);
+        GameInfo chepauk = World.Card("Chepauk");
         Assert.Equal("40", chepauk._warPoint.text);
         Assert.False(chepauk.transform.Find("Lock").gameObject.activeSelf);
 

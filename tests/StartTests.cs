@@ -16,7 +16,7 @@ public class StartTests
         Assert.Null(GameObject.Find("Canvas") != null ? GameObject.Find("Canvas").GetComponent<LoadingManager>() : null);
         Assert.True(SocketManager.IsConnectedToServer);
         Assert.True(PhotonNetwork.connectedAndReady);
-        GameInfo general = Scenes.StadiumCards().Single(c => c.name == "General");
+        GameInfo general = World.Card("General");
         Assert.Equal("100", general._entryFees.text);
         Assert.Equal("180", general._rewardAmount.text);
         Assert.Equal(5000, PlayerPrefs.GetInt("zealCoins"));

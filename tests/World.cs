@@ -1,6 +1,8 @@
 // Test helper: one fresh game world per test, on the example's scene builders.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Assets.GameAssets.Scripts.BOs;
 using Example;
 using Facebook.Unity;
 using UnityEngine;
@@ -46,5 +48,40 @@ public static class World
         SceneManager.LoadScene("Loading");
         Assert.True(Engine.RunUntil(Scenes.MenuShown, 60f), "the main menu was not shown");
         return MenuManager.Instance;
+    }
+
+    public static NetworkManager Network()
+    {
+        return GameObject.FindWithTag("NetworkManager").GetComponent<NetworkManager>();
+    }
+
+    // The menu's stadium card of that name.
+    public static GameInfo Card(string name)
+    {
+        return Scenes.StadiumCards().Single(c => c.name == name);
+    }
+
+    // The connect-to-Facebook button: the menu waits for the profile, its picture and the filled panels.
+    public static MenuManager SignUp(MenuManager menu)
+    {
+        menu.FBSignUp();
+        Assert.True(Engine.RunUntil(() => SessionManager.PlayerInfo != null && !menu._loadingPanel.activeSelf, 30f), "sign-up did not finish");
+        return menu;
+    }
+
+    // From the menu, an AI match in the named stadium as the waiting screen's fallback starts it (J8).
+    public static GameManager StartAIMatch(string stadium)
+    {
+        SessionManager._selectedGame = Card(stadium);
+        Network()._stadiumId = SessionManager._selectedGame.Id.ToString();
+        Network().StartAIMatch(ai => { });
+        Assert.True(Engine.RunUntil(() => GameManager.GameManagerObject != null, 30f), "the match did not load");
+        return GameManager.GameManagerObject;
+    }
+
+    // Raises an engine message (trigger, collision, animation event) on one component, as the engine would.
+    public static void Raise(Component c, string message, params object[] args)
+    {
+        c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, args);
     }
 }

@@ -215,7 +215,8 @@ namespace UnityEngine
             Input.ResetInputAxes();
         }
 
-        internal static IEnumerable<GameObject> Live() { return objects.Where(g => !g.destroyed && g.transform.root.gameObject.sceneId != -2); }
+        internal static IEnumerable<GameObject> Live() { return objects.Where(IsLive); }
+        internal static bool IsLive(GameObject g) { return !g.destroyed && g.transform.root.gameObject.sceneId != -2; }
 
         internal static MethodInfo Method(Type t, string name, int argc)
         {

@@ -36,7 +36,7 @@ namespace UnityEngine
             var found = new List<T>();
             foreach (var g in Engine.objects)
                 foreach (var c in g.comps)
-                    if (c is T && !g.destroyed && g.activeInHierarchy && g.transform.root.gameObject.sceneId != -2) found.Add((T)(object)c);
+                    if (c is T && Engine.IsLive(g) && g.activeInHierarchy) found.Add((T)(object)c);
             return found.ToArray();
         }
 

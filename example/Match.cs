@@ -103,7 +103,8 @@ namespace Example
             else Go("SceneLoader").AddComponent<SceneLoader>()._stadiumPrefabs = _stadiums;
             var gc = Go("GameController", null, "GameController");
             var gm = gc.AddComponent<GameManager>();
-            var score = gc.AddComponent<ScoreManager>();
+            // A tournament scores only through FourPlayerTournamentScoreManager; the other matches through ScoreManager.
+            var score = kind != MatchKind.Tournament ? gc.AddComponent<ScoreManager>() : null;
             var ai = gc.AddComponent<AIScoreManager>();
             var challenge = gc.AddComponent<ChallengesScoreManager>();
             var tutorial = gc.AddComponent<TutorialScoreManager>();
@@ -230,8 +231,13 @@ namespace Example
                 r._readyForRematch = Kid<Text>(Kid<Image>(r.gameObject, "Rematch").gameObject, "Value");
                 return r;
             }).ToArray();
-            score._playerScorePanels = ai._playerScorePanels = challenge._playerScorePanels = tutorial._playerScorePanels = panels;
-            score._playerResults = ai._playerResults = challenge._playerResults = tutorial._playerResults = results;
+            ai._playerScorePanels = challenge._playerScorePanels = tutorial._playerScorePanels = panels;
+            ai._playerResults = challenge._playerResults = tutorial._playerResults = results;
+            if (score)
+            {
+                score._playerScorePanels = panels;
+                score._playerResults = results;
+            }
             if (tournament)
             {
                 tournament._playerScorePanels = panels;

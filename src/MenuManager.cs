@@ -2890,7 +2890,7 @@ public class MenuManager : MonoBehaviour
     public void ShowPreviousHelpPage()
     {
 	    // Leaving page 6 brings the next arrow back, and reaching page 1 hides the previous arrow.
-	    if (_currentHelpPage == 5)
+	    if (_currentHelpPage == 6)
 	    {
 		    _nextButtonObject.SetActive(true);
 	    }

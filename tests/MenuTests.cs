@@ -207,7 +207,10 @@ public class MenuTests
         Assert.Equal("6", page());
         Assert.False(menu._nextButtonObject.activeSelf);
         Assert.True(menu._previousButtonObject.activeSelf);
-        for (int i = 0; i < 5; i++)
+        menu.ShowPreviousHelpPage();
+        Assert.Equal("5", page());
+        Assert.True(menu._nextButtonObject.activeSelf && menu._previousButtonObject.activeSelf);
+        for (int i = 0; i < 4; i++)
             menu.ShowPreviousHelpPage();
         Assert.Equal("1", page());
         Assert.True(menu._nextButtonObject.activeSelf);

@@ -125,13 +125,19 @@ public class MultiplayerTests
         Assert.Equal(0, Server.Players["uid-Rival"].wins);
     }
 
-    // J11: a tournament room with three players starts at the timeout; the two top scorers share the win.
+    // J11: a tournament room with three players starts at the timeout, charging the fee and the chosen booster once;
+    // the two top scorers share the win.
     [Fact]
     public void TournamentStartsWithThreeAtTheTimeoutAndPaysTheTopScorers()
     {
-        ToRoom(SignedIn(), "FourPlayerTournament");
+        MenuManager menu = SignedIn();
+        menu.ShowInventory(World.Card("FourPlayerTournament"));
+        menu._inventoryContent.GetComponentsInChildren<Booster>().Single(x => x.name == "1").transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        menu.StartMatchUp();
+        Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 15f));
         PhotonView a = Join("Anil"), b = Join("Bala");
         WaitForMatch();
+        Assert.Equal(new long[] { 5000 - 250, 3 - 1 }, new long[] { Me.zeal_coins, Me.boosters[1][0] });
         Assert.Equal(3, GameObject.Find("PlayerList").transform.childCount);
         Score(a, 12);
         Score(b, 5);

@@ -78,6 +78,8 @@ public class MenuTests
         Assert.Same(menu._goldSprite, menu._leaderboardContent.GetChild(0).Find("RankHolder").GetComponent<Image>().sprite);
         Assert.Equal(SessionManager.PlayerInfo.name, menu._myRankDetails.transform.Find("Name").GetComponent<Text>().text);
         Assert.Equal(SessionManager.PlayerInfo.rank.ToString(), menu._myRankDetails.transform.Find("RankHolder/Rank").GetComponent<Text>().text);
+        Assert.NotEqual(0, SessionManager.PlayerInfo.rank);
+        Assert.Equal(SessionManager.PlayerInfo.rank.ToString(), menu._rank.text);
 
         TimeSpan left = TimeSpan.Parse(menu._resetTimer.text);
         Assert.InRange((server.Now.Date.AddDays(1) - server.Now - left).TotalSeconds, -10, 10);

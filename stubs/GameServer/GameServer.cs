@@ -324,7 +324,10 @@ public class GameServer
             p.notification_token = S(d, "notification_token");
         }
         SignedIn[s] = uid;
-        Send(s, ev, Info(p));
+        // The player's own profile carries no rank: the game takes it from the leaderboard that follows.
+        var me = Info(p);
+        me["rank"] = 0;
+        Send(s, ev, me);
         Send(s, "GET_PRODUCT_INFO", Keyed(Products));
         Send(s, "GET_SHOP_ITEMS", Keyed(ShopItems));
         Send(s, "GET_BOOSTER_UPGRADES", Keyed(BoosterUpgrades));

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -213,13 +212,12 @@ public class EconomyTests
     // clock that many hours on.
     static MenuManager Start(string lastDailyReward, double hours)
     {
-        World.Fresh();
-        PlayerPrefs.SetInt("isTutorialPlayed", 1);
-        PlayerPrefs.SetString("lastDailyRewardTime", lastDailyReward);
-        GameServer.Instance.TimeShift = TimeSpan.FromHours(hours);
-        SceneManager.LoadScene("Loading");
-        Assert.True(Engine.RunUntil(Scenes.MenuShown, 60f), "no menu");
-        return MenuManager.Instance;
+        return World.StartToMenu(() =>
+        {
+            PlayerPrefs.SetInt("isTutorialPlayed", 1);
+            PlayerPrefs.SetString("lastDailyRewardTime", lastDailyReward);
+            GameServer.Instance.TimeShift = TimeSpan.FromHours(hours);
+        });
     }
 
     // J32: the daily reward shows after the server time arrives, never before the tutorial choice, then again only

@@ -84,11 +84,24 @@ public class SessionTests
         Assert.Equal(network._gameLink, Application.lastOpenedURL);
     }
 
-    // J3: a guest gets a generated name and 5000 coins; locked panels ask to connect Facebook; skipping shows the rewards.
+    // J3: a guest gets a generated name and 5000 coins; past the tutorial the menu asks to connect Facebook (a signed-in
+    // player is not asked), and so do locked panels; skipping shows the rewards.
     [Fact]
     public void GuestPlaysWithAGeneratedNameAndLocalCoins()
     {
-        MenuManager menu = World.StartToMenu();
+        MenuManager menu = World.StartToMenu(() =>
+        {
+            PlayerPrefs.SetInt("isTutorialPlayed", 1);
+            GameServer.Instance.AddPlayer(FBSettings.UserId, FBSettings.UserName);
+            FB.LogInWithReadPermissions();
+            Engine.Run(0.1f);
+        });
+        Assert.NotNull(SessionManager.PlayerInfo);
+        Assert.False(menu._connectToFBPopUp.activeSelf);
+
+        menu = World.StartToMenu(() => PlayerPrefs.SetInt("isTutorialPlayed", 1));
+        Assert.True(menu._connectToFBPopUp.activeSelf);
+        menu._connectToFBPopUp.SetActive(false);
 
         Assert.StartsWith("Guest", menu._userName.text);
         Assert.Equal(menu._userName.text, PlayerPrefs.GetString("playerName"));

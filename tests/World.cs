@@ -41,10 +41,11 @@ public static class World
         Scenes.Register();
     }
 
-    // Starts the game from the loading screen, as the engine does, and waits for the main menu.
-    public static MenuManager StartToMenu()
+    // Starts the game from the loading screen, as the engine does, and waits for the main menu; setup runs on the fresh world first.
+    public static MenuManager StartToMenu(System.Action setup = null)
     {
         Fresh();
+        if (setup != null) setup();
         SceneManager.LoadScene("Loading");
         Assert.True(Engine.RunUntil(Scenes.MenuShown, 60f), "the main menu was not shown");
         return MenuManager.Instance;

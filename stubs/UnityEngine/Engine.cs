@@ -130,6 +130,8 @@ namespace UnityEngine
             Time.dt = FrameTime * Time.timeScale;
             unscaled += FrameTime; time += Time.dt;
             SceneManager.Process();
+            // As in the engine, Start of every active new object runs before the frame's first FixedUpdate and Update.
+            StartNew();
             Time.inFixed = true;
             while (fixedTime + Time.fixedDeltaTime <= time + 1e-7)
             {
@@ -138,13 +140,7 @@ namespace UnityEngine
                 Rigidbody.StepAll(Time.fixedDeltaTime);
             }
             Time.inFixed = false;
-            foreach (var mb in behaviours.ToArray())
-                if (mb.live && !mb.started)
-                {
-                    mb.started = true;
-                    var r = Call(mb, Method(mb.GetType(), "Start", 0)) as IEnumerator;
-                    if (r != null) StartCo(mb, r);
-                }
+            StartNew();
             Send("Update");
             foreach (var c in coroutines.ToArray())
             {
@@ -165,6 +161,17 @@ namespace UnityEngine
             foreach (var o in now) Kill(o);
             objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
+        }
+
+        static void StartNew()
+        {
+            foreach (var mb in behaviours.ToArray())
+                if (mb.live && !mb.started)
+                {
+                    mb.started = true;
+                    var r = Call(mb, Method(mb.GetType(), "Start", 0)) as IEnumerator;
+                    if (r != null) StartCo(mb, r);
+                }
         }
 
         public static void Run(float seconds)

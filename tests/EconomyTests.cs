@@ -45,11 +45,6 @@ public class EconomyTests
         return list.GetComponentsInChildren<Booster>().Single(b => b.name == id);
     }
 
-    static void Tap(MenuManager menu, string id)
-    {
-        Card(menu._inventoryContent, id).transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
-    }
-
     // Drags an inventory booster onto a slot, as the event system raises the handlers.
     static void Drag(MenuManager menu, string id, string slot)
     {
@@ -80,8 +75,8 @@ public class EconomyTests
         Assert.Equal(SessionManager.PlayerInfo.boosters.Keys.Select(k => k.ToString()), menu._inventoryContent.GetComponentsInChildren<Booster>().Select(b => b.name));
         Assert.Equal("3", Card(menu._inventoryContent, "1").boosterUsability.text);
         foreach (string id in new[] { "1", "2", "3" })
-            Tap(menu, id);
-        Assert.Equal(Text("BOOSTERS_MAX_SELECTED"), Popup(() => Tap(menu, "4")));
+            World.Tap(menu, id);
+        Assert.Equal(Text("BOOSTERS_MAX_SELECTED"), Popup(() => World.Tap(menu, "4")));
         Drag(menu, "5", "Slot3");
         Assert.Equal(Text("BOOSTER_ALREADY_ACTIVE"), Popup(() => Drag(menu, "1", "Slot2")));
         Assert.Equal(new[] { "1", "2", "5" }, new[] { SessionManager.ActiveBooster1, SessionManager.ActiveBooster2, SessionManager.ActiveBooster3 });

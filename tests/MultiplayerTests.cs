@@ -28,10 +28,12 @@ public class MultiplayerTests
         return menu;
     }
 
-    // Picks a stadium card (and, signed in, no boosters) and waits for the room matchmaking creates (J7).
-    static void ToRoom(MenuManager menu, string card)
+    // Picks a stadium card (and, signed in, these boosters) and waits for the room matchmaking creates (J7).
+    static void ToRoom(MenuManager menu, string card, params string[] boosters)
     {
         menu.ShowInventory(World.Card(card));
+        foreach (string id in boosters)
+            World.Tap(menu, id);
         menu.StartMatchUp();
         Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 15f));
     }
@@ -130,11 +132,7 @@ public class MultiplayerTests
     [Fact]
     public void TournamentStartsWithThreeAtTheTimeoutAndPaysTheTopScorers()
     {
-        MenuManager menu = SignedIn();
-        menu.ShowInventory(World.Card("FourPlayerTournament"));
-        menu._inventoryContent.GetComponentsInChildren<Booster>().Single(x => x.name == "1").transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        menu.StartMatchUp();
-        Assert.True(Engine.RunUntil(() => PhotonNetwork.inRoom, 15f));
+        ToRoom(SignedIn(), "FourPlayerTournament", "1");
         PhotonView a = Join("Anil"), b = Join("Bala");
         WaitForMatch();
         Assert.Equal(new long[] { 5000 - 250, 3 - 1 }, new long[] { Me.zeal_coins, Me.boosters[1][0] });

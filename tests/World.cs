@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -68,6 +69,12 @@ public static class World
         menu.FBSignUp();
         Assert.True(Engine.RunUntil(() => SessionManager.PlayerInfo != null && !menu._loadingPanel.activeSelf, 30f), "sign-up did not finish");
         return menu;
+    }
+
+    // Taps a booster of the inventory, as its button does.
+    public static void Tap(MenuManager menu, string id)
+    {
+        menu._inventoryContent.GetComponentsInChildren<Booster>().Single(b => b.name == id).transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
     }
 
     // From the menu, an AI match in the named stadium as the waiting screen's fallback starts it (J8).

@@ -371,10 +371,14 @@ public class LoadingManager : MonoBehaviour
     void Reload()
     {
         GameObject networkManager = GameObject.FindWithTag("NetworkManager");
-        // Reloading closes the socket and clears the session before returning to the loading
-        // scene, so the next round of matchmaking starts fresh.
+        // Reloading closes the socket, clears the session and leaves the room before returning to
+        // the loading scene, so the next round of matchmaking starts fresh.
         networkManager.GetComponent<SocketManager>().socket.Close();
         SessionManager.ResetSession();
+        if (PhotonNetwork.inRoom)
+        {
+            PhotonNetwork.LeaveRoom();
+        }
         PhotonNetwork.LoadLevel("Loading");
     }
 

@@ -127,6 +127,23 @@ public class MultiplayerTests
         Assert.Equal(0, Server.Players["uid-Rival"].wins);
     }
 
+    // J7: an opponent who leaves before the start sends the player back to the lobby, out of the room,
+    // so the next search creates a fresh room for the stadium picked.
+    [Fact]
+    public void OpponentLeavingBeforeTheStartLeavesTheRoom()
+    {
+        ToRoom(SignedIn(), "General");
+        Join("Rival");
+        PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.playerList.Last());
+        Assert.True(Engine.RunUntil(Scenes.MenuShown, 30f));
+        Assert.False(PhotonNetwork.inRoom);
+
+        int chepauk = World.Card("Chepauk").Id;
+        ToRoom(MenuManager.Instance, "Chepauk");
+        Assert.Equal(chepauk, PhotonNetwork.room.CustomProperties["id"]);
+        Assert.Equal(1, PhotonNetwork.room.PlayerCount);
+    }
+
     // J11: a tournament room with three players starts at the timeout, charging the fee and the chosen booster once;
     // the two top scorers share the win.
     [Fact]

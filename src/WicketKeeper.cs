@@ -132,7 +132,7 @@ public class WicketKeeper : MonoBehaviour
         if (_isKeeperMoving)
         {
             //checking if conditions are stable
-            if (_navMeshAgent.remainingDistance == 0)
+            if (!_navMeshAgent.pathPending && _navMeshAgent.remainingDistance == 0)
             {
                 // Arrival: switch to idle, face the ball and only now enable the catch trigger, so
                 // a catch cannot fire before the keeper reaches the collect point.
@@ -542,6 +542,7 @@ public class WicketKeeper : MonoBehaviour
         // back at the stored pose.
         _animator.Rebind();
         _navMeshAgent.isStopped = true;
+        _isKeeperMoving = false;
         this.transform.localPosition = _initialPosition;
         this.transform.localRotation = _initialRotation;
         _moveKeeperToCollectPosition = true;
@@ -560,17 +561,17 @@ public class WicketKeeper : MonoBehaviour
             if (_isRightHandActive)
             {
                 _animator.SetIKPositionWeight(AvatarIKGoal.RightHand, 1f);
-                _animator.SetIKPosition(AvatarIKGoal.RightHand, Ball.transform.localPosition);
-                _animator.SetIKRotation(AvatarIKGoal.RightHand, Ball.transform.localRotation);
+                _animator.SetIKPosition(AvatarIKGoal.RightHand, Ball.transform.position);
+                _animator.SetIKRotation(AvatarIKGoal.RightHand, Ball.transform.rotation);
             }
             if (_isLeftHandActive)
             {
                 _animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, 1f);
-                _animator.SetIKPosition(AvatarIKGoal.LeftHand, Ball.transform.localPosition);
-                _animator.SetIKRotation(AvatarIKGoal.LeftHand, Ball.transform.localRotation);
+                _animator.SetIKPosition(AvatarIKGoal.LeftHand, Ball.transform.position);
+                _animator.SetIKRotation(AvatarIKGoal.LeftHand, Ball.transform.rotation);
             }
             _animator.SetLookAtWeight(1.0f);
-            _animator.SetLookAtPosition(Ball.transform.localPosition);
+            _animator.SetLookAtPosition(Ball.transform.position);
         }
         else
         {

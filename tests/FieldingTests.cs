@@ -128,6 +128,22 @@ public class FieldingTests
         Assert.Equal(place, fielder.transform.localPosition);
     }
 
+    // J15: a keeper still on his way to the collect point when the next ball starts (no engine states played until
+    // then, so he has not run) stays at his place through that ball.
+    [Fact]
+    public void KeeperStillOnHisWayAtTheNextBallStaysAtHisPlace()
+    {
+        StartMatch();
+        var keeper = gm._wicketKeeper.GetComponent<WicketKeeper>();
+        Vector3 place = keeper.transform.position;
+        Deliver("backfootsdair", landing: false);
+        Assert.True(Engine.RunUntil(DeliveryOver, 15));
+        Assert.True(keeper._isKeeperMoving);
+        Assert.True(Engine.RunUntil(() => !DeliveryOver(), 20));
+        Play(() => false, 2);
+        Assert.Equal(place, keeper.transform.position);
+    }
+
     // J16: Run makes both batsmen run and each completed run counts; Stop turns them back and the turned run does not
     // count. Next ball, the keeper takes the throw while they are out of their ground: run out.
     [Fact]

@@ -3,22 +3,24 @@ namespace UnityEngine.AI
 {
     public sealed class NavMeshAgent : Behaviour
     {
-        Vector3? target;
+        Vector3? target, pending;
         public float speed { get; set; } = 3.5f;
         public bool isStopped { get; set; }
+        // As in the engine, a new path is ready only on the next physics step; until then it is pending.
+        public bool pathPending { get { return pending != null; } }
 
         public bool SetDestination(Vector3 p)
         {
-            target = p;
+            pending = p;
             return true;
         }
 
-        // Distance on the ground plane; within a millimetre counts as arrived (0).
+        // Distance on the ground plane; within a millimetre counts as arrived (0). A pending path reads 0, as in the engine.
         public float remainingDistance
         {
             get
             {
-                float d = target == null ? 0 : Vector3.Distance(Flat(target.Value), Flat(transform.position));
+                float d = target == null || pending != null ? 0 : Vector3.Distance(Flat(target.Value), Flat(transform.position));
                 return d < 0.001f ? 0 : d;
             }
         }
@@ -30,6 +32,7 @@ namespace UnityEngine.AI
         {
             foreach (NavMeshAgent a in FindObjectsOfType<NavMeshAgent>())
             {
+                if (a.pending != null) { a.target = a.pending; a.pending = null; }
                 if (a.target == null || a.isStopped || !a.enabled) continue;
                 float left = a.remainingDistance;
                 if (left == 0) continue;

@@ -23,6 +23,7 @@ public class Fielder : MonoBehaviour
     Animator _animator;
     private Vector3 _initialPosition;
     private Quaternion _initialRotation;
+    private Coroutine _deactivateSelf;
 
     void Awake()
     {
@@ -115,7 +116,7 @@ public class Fielder : MonoBehaviour
     public void Reset()
     {
         Debug.Log("Reset called on the fielders");
-        StopCoroutine(DeactivateSelf());
+        if (_deactivateSelf != null) StopCoroutine(_deactivateSelf);
 
         if (!_isBowler)
         {
@@ -254,7 +255,7 @@ public class Fielder : MonoBehaviour
                 {
                     // The first step in range starts the periodic check that stands this fielder
                     // down when it is no longer needed.
-                    StartCoroutine(DeactivateSelf());
+                    _deactivateSelf = StartCoroutine(DeactivateSelf());
                 }
 
                 // This is the ball's travel over one step. A slide needs more than 0.05 and a
@@ -405,6 +406,7 @@ public class Fielder : MonoBehaviour
                 else if (minDist > dist)
                 {
                     interceptionPoint = ballPos;
+                    minDist = dist;
                 }
             }
         }
@@ -438,6 +440,7 @@ public class Fielder : MonoBehaviour
                 else if (minDist > dist)
                 {
                     interceptionPoint = ballPos;
+                    minDist = dist;
                 }
             }
         }
@@ -539,7 +542,7 @@ public class Fielder : MonoBehaviour
         string nearestFielder = _controller.GetNearestFielder();
         if (nearestFielder == gameObject.name || (activeFieldersCount < 3 && gameObject.name != "Bowler(Clone)"))
         {
-            StartCoroutine(DeactivateSelf());
+            _deactivateSelf = StartCoroutine(DeactivateSelf());
         }
         else
         {
@@ -731,7 +734,7 @@ public class Fielder : MonoBehaviour
         _isSlip = isSlip;
         transform.localPosition = position;
         transform.rotation = Quaternion.Euler(rotation);
-        _initialPosition = position;
+        _initialPosition = transform.position;
         _initialRotation = Quaternion.Euler(rotation);
     }
 }

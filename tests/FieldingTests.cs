@@ -144,6 +144,24 @@ public class FieldingTests
         Assert.Equal(place, keeper.transform.position);
     }
 
+    // J15 rule: a standing fielder whose reach meets none of the ball's extrapolated points heads for the nearest one,
+    // whether he is nearer the throw target than the ball or behind it.
+    [Fact]
+    public void FielderOutOfReachHeadsForTheNearestBallPoint()
+    {
+        StartMatch();
+        var fielder = Fielders[0];
+        Func<Vector3, Vector3, Vector3> path = (at, ballAt) =>
+        {
+            fielder.transform.position = at;
+            fielder._ball.transform.position = ballAt;
+            typeof(Fielder).GetField("_ballLastPosition", Any).SetValue(fielder, ballAt + Vector3.right);
+            return (Vector3)typeof(Fielder).GetMethod("GetMovementPath", Any).Invoke(fielder, null);
+        };
+        Assert.Equal(new Vector3(15, 0, 5), path(new Vector3(15, 0, 0), new Vector3(30, 0, 5)));
+        Assert.Equal(new Vector3(-20, 0, 5), path(new Vector3(-20, 0, 0), new Vector3(10, 0, 5)));
+    }
+
     // J16: Run makes both batsmen run and each completed run counts; Stop turns them back and the turned run does not
     // count. Next ball, the keeper takes the throw while they are out of their ground: run out.
     [Fact]

@@ -57,13 +57,13 @@ public class AIPlayer {
 		int start = 0;
 		int end = start + BALLS_PER_OVER;
 		var runSequence = new int[6];
-		// Each over targets the player's integer runs per over plus an offset of -3..3: 180 runs
-		// in 20 overs gives 9, so 6 to 12. A total_overs of 0 throws.
+		// Each over targets the player's integer runs per over plus an offset of -3..3, at least 0:
+		// 180 runs in 20 overs gives 9, so 6 to 12. A total_overs of 0 throws.
 		for (int i = 0; i < _totalOvers; i++) {
 			// get the target total runs for an over by using the player's score per over in a match
 			// and adding a randomly generate offset value
-			_targetTotalRunsForAnOver = _aiPlayerInfo.total_runs / _aiPlayerInfo.total_overs + 
-				_offsets [UnityEngine.Random.Range (0, _offsets.GetLength (0))];
+			_targetTotalRunsForAnOver = Math.Max (0, _aiPlayerInfo.total_runs / _aiPlayerInfo.total_overs + 
+				_offsets [UnityEngine.Random.Range (0, _offsets.GetLength (0))]);
 			// clearing the previous run sequence
 			Array.Clear (runSequence, 0, runSequence.Length);
 			_sequenceGenerated = false;

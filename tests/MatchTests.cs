@@ -196,14 +196,16 @@ public class MatchTests
         Assert.StartsWith("YOU WON BY", gm._winOrLoseText.text);
     }
 
-    // J18 rule: every over of the AI's plan makes its target, the AI's runs per over give or take 3.
-    [Fact]
-    public void EveryOverOfTheAIsPlanMeetsItsTarget()
+    // J18 rule: every over of the AI's plan makes its target, the AI's runs per over give or take 3 and never below 0.
+    [Theory]
+    [InlineData(300, 27, 33)]
+    [InlineData(0, 0, 3)]
+    public void EveryOverOfTheAIsPlanMeetsItsTarget(int runsIn10Overs, int least, int most)
     {
         World.Fresh();
-        int[] plan = new AIPlayer(new PlayerInfo { total_runs = 300, total_overs = 10 }, 3, 3).GetAIPlayerRuns();
-        for (int over = 0; over < 3; over++)
-            Assert.InRange(plan.Skip(over * 6).Take(6).Sum(), 27, 33);
+        int[] plan = new AIPlayer(new PlayerInfo { total_runs = runsIn10Overs, total_overs = 10 }, 20, 3).GetAIPlayerRuns();
+        for (int over = 0; over < 20; over++)
+            Assert.InRange(plan.Skip(over * 6).Take(6).Sum(), least, most);
     }
 
     // J9: practice from the menu: no stadium id gives 25 overs and 100 wickets with no scoring; the end shows the pop-up.

@@ -1024,6 +1024,7 @@ public class Batsman : MonoBehaviour
         _animator.SetBool("sqcutair", false);
         _animator.SetBool("sqcutground", false);
         _animator.SetBool("sqdriveground", false);
+        _animator.SetBool("sqdriveair", false);
         _animator.SetBool("hokgrnd", false);
         _animator.SetBool("hokair", false);
         _animator.SetBool("pulair", false);

@@ -149,6 +149,18 @@ public class GameplayTests
         Assert.Equal(string.Empty, bat._shotType);
     }
 
+    // J13 rule: the next shot clears the last one's animation, the lofted square drive too, so one shot plays at a time.
+    [Fact]
+    public void NextShotClearsTheLoftedSquareDrive()
+    {
+        StartMatch("General");
+        NextBall();
+        var batsman = GameObject.FindWithTag("Striker").GetComponent<Batsman>();
+        batsman.UpdateAnimation("sqdriveair", true);
+        batsman.UpdateAnimation("latct", true);
+        Assert.False(batsman.GetComponent<Animator>().GetBool("sqdriveair"));
+    }
+
     // J13: the keys pick the shot (right arrow + S for a right-hander plays the square shot); an edge drives the
     // ball with the edge's force and starts the fielders, and the bat then adds nothing.
     [Fact]

@@ -50,9 +50,9 @@ public class BowlingPositionMarker : MonoBehaviour
         float minimumLengthZ = BOWLING_STUMP_LENGTH;
         if (isShortAllowed)
         {
-            // Int Random.Range excludes its upper bound, so the default 10 draws from 1..9 and a
-            // short ball comes about one time in nine.
-            int shortBow = Random.Range(1, shortBallFrequencyMaxInterval);
+            // Int Random.Range excludes its upper bound, so the default 10 draws from 1..10 and a
+            // short ball comes one time in ten.
+            int shortBow = Random.Range(1, shortBallFrequencyMaxInterval + 1);
             if (shortBow == 1)
             {
                 // Short balls pitch between -10.05 and -8, just beyond the good-length band.

@@ -1,6 +1,7 @@
 using Assets.GameAssets.Scripts.BOs;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
@@ -289,8 +290,8 @@ public class FourPlayerTournamentScoreManager : MonoBehaviour
             otherPlayerResult._overs.text = updatedPerformancePlayer._performance.over.ToString();
             Transform waitingObject = otherPlayerResult.transform.Find ("WaitingForOpponent");
             // This relies on the overs text having been produced by float.ToString in the
-            // over.balls form, with '.' as the separator.
-            string[] oversTotal = otherPlayerResult._overs.text.Split('.');
+            // over.balls form, with the locale's decimal separator.
+            string[] oversTotal = otherPlayerResult._overs.text.Split(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0]);
             int ballsLeft = 0;
             if (oversTotal.Length > 1)
             {
@@ -384,7 +385,7 @@ public class FourPlayerTournamentScoreManager : MonoBehaviour
         {
             PlayerResult playerResult = _playerToResultMap[player._objectName];
             Transform waitingObject = playerResult.transform.Find("WaitingForOpponent");
-            string[] oversTotal = playerResult._overs.text.Split('.');
+            string[] oversTotal = playerResult._overs.text.Split(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0]);
             int ballsLeft = 0;
             if (oversTotal.Length > 1)
             {

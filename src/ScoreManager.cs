@@ -2,6 +2,7 @@ using Assets.GameAssets.Scripts.BOs;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -38,6 +39,7 @@ public class ScoreManager : MonoBehaviour
         if (playersCount < 2)
         {
             _socketManager.GetComponent<NetworkManager>().OpponentLeftTheMatch();
+            return;
         }
         _players = new Player[playersCount];
         for (int i = 0; i < playersCount; i++)
@@ -246,7 +248,7 @@ public class ScoreManager : MonoBehaviour
             otherPlayerResult._overs.text = others._performance.over.ToString();
 
             var waitingForOpponent = otherPlayerResult.transform.Find("WaitingForOpponent");
-            var overSplit = otherPlayerResult._overs.text.Split('.');
+            var overSplit = otherPlayerResult._overs.text.Split(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0]);
             var numBallsLeft = 0;
             if (overSplit.Length > 1)
                 numBallsLeft = GameManager.GameManagerObject._totalOvers * 6 - ((Convert.ToInt32(overSplit[0]) * 6) + (Convert.ToInt32((overSplit[1]))));
@@ -300,7 +302,7 @@ public class ScoreManager : MonoBehaviour
         {        
             var playerResult = _playerResults[1];
             var waitingForOpponent = playerResult.transform.Find("WaitingForOpponent");
-            string[] overarray = playerResult._overs.text.Split('.');
+            string[] overarray = playerResult._overs.text.Split(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0]);
             var numBallsLeft = 0;
             if (overarray.Length > 1)
                 numBallsLeft = GameManager.GameManagerObject._totalOvers * 6 - ((Convert.ToInt32(overarray[0]) * 6) + (Convert.ToInt32((overarray[1]))));

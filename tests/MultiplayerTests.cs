@@ -144,6 +144,59 @@ public class MultiplayerTests
         Assert.Equal(1, PhotonNetwork.room.PlayerCount);
     }
 
+    // J19: the opponent's game over may come before any of its scores; the match still ends in the player's win.
+    [Fact]
+    public void OpponentsGameOverBeforeItsFirstScoreEndsTheMatch()
+    {
+        ToRoom(SignedIn(), "General");
+        PhotonView rival = Join("Rival");
+        WaitForMatch();
+        rival.ReceiveRemoteRPC("SetGameOver");
+        Bat(1);
+        Assert.Equal("YOU WON BY 12 RUNS", Gm._winOrLoseText.text);
+    }
+
+    // J19: an opponent who leaves while the match scene loads: the match starts alone and the pop-up sends the player back.
+    [Fact]
+    public void OpponentLeavingAsTheMatchLoadsShowsThePopUp()
+    {
+        var errors = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+        ToRoom(SignedIn(), "General");
+        Join("Rival");
+        Engine.Run(4f);
+        PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.playerList.Last());
+        Application.logMessageReceived += onLog;
+        WaitForMatch();
+        Application.logMessageReceived -= onLog;
+        Assert.Empty(errors);
+        Assert.True(World.Network()._popUp.activeSelf);
+    }
+
+    // J19: with a comma as the decimal separator, the waiting label counts the balls an opponent has left mid-over.
+    [Fact]
+    public void BallsLeftUnderACommaDecimalLocale()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        try
+        {
+            PhotonView rival = TwoPlayerMatch();
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            rival.ReceiveRemoteRPC("UpdateScore", rival.name, 1.3f, 8, 0, 0, 0);
+            Bat(1);
+            Text waiting = Gm.GetComponent<ScoreManager>()._playerResults[1].transform.Find("WaitingForOpponent").GetComponent<Text>();
+            Assert.EndsWith(": 3", waiting.text);
+            rival.ReceiveRemoteRPC("UpdateScore", rival.name, 1.4f, 9, 0, 0, 0);
+            Assert.EndsWith(": 2", waiting.text);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     // J11: a tournament room with three players starts at the timeout, charging the fee and the chosen booster once;
     // the two top scorers share the win.
     [Fact]

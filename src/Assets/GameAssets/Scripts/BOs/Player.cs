@@ -99,14 +99,19 @@ namespace Assets.GameAssets.Scripts.BOs {
 
         [PunRPC]
         public void SetGameOver() {
-            // Relies on UpdateScore having already cached the manager; a game-over received before
-            // any score update hits a null manager.
+            // The manager is looked up here too, as a game-over can arrive before any score update.
             if (!_photonView.isMine) {
                 _isGameOver = true;
                 if (SessionManager._isFourPlayerTournament) {
+                    if (!_fourPlayerTournamentScoreManager) {
+                        _fourPlayerTournamentScoreManager = GameObject.FindWithTag("GameController").GetComponent<FourPlayerTournamentScoreManager>();
+                    }
                     _fourPlayerTournamentScoreManager.UpdateOthersGameOver(this);
                 }
                 else {
+                    if (!_scoreManager) {
+                        _scoreManager = GameObject.FindWithTag("GameController").GetComponent<ScoreManager>();
+                    }
                     _scoreManager.UpdateOthersGameOver(this);
                 }
             }

@@ -329,13 +329,12 @@ public class FourPlayerTournamentScoreManager : MonoBehaviour
         int[] playerRuns = _players.Select(x => x._performance.runs).ToArray();
         maxRuns = playerRuns.Max();
         maxScoreCount = playerRuns.Count(x => x == maxRuns);
-        // maxScoreCount equal to the player count means all totals are tied, so the difference
-        // stays 0 against the shared maximum.
-        if (_players[0]._performance.runs == maxRuns && maxScoreCount != _players.GetLength(0))
+        // A top total shared with another player (or a lone player) stays 0 against the shared
+        // maximum.
+        if (_players[0]._performance.runs == maxRuns && maxScoreCount == 1 && _players.GetLength(0) > 1)
         {
             // When the local player is the sole top scorer, the lead is measured against the next
-            // distinct total instead. Example: runs 40, 30, 30, 10 give 40 - 30 = +10. If every
-            // player is level, the Skip(1) is not reached and the difference is 0.
+            // distinct total instead. Example: runs 40, 30, 30, 10 give 40 - 30 = +10.
             maxRuns = playerRuns.OrderByDescending(x => x).Distinct().Skip(1).Max();
         }
         // Negative when behind. Example: local 25 with a leader on 40 gives -15. A shared top
@@ -408,9 +407,9 @@ public class FourPlayerTournamentScoreManager : MonoBehaviour
         int[] playerRuns = _players.Select(x => x._performance.runs).ToArray();
         string[] playerIds = _players.Select(x => x._playerId).ToArray();
 
-        // With fewer than two distinct totals the second score is 0, so _winnerScore is the top
-        // score itself. Example: 50, 35, 35, 20 give 50 - 35 = 15.
-        int secondMaxRuns = playerRuns.OrderByDescending(x => x).Distinct().ToArray().GetLength(0) <= 1 ? 0 : playerRuns.OrderByDescending(x => x).Distinct().Skip(1).First();
+        // The margin is the top score less the second highest, so a shared top score gives 0.
+        // Example: 50, 35, 35, 20 give 50 - 35 = 15; 50, 50, 20 give 0.
+        int secondMaxRuns = playerRuns.OrderByDescending(x => x).Distinct().ToArray().GetLength(0) <= 1 ? playerRuns.Max() : playerRuns.OrderByDescending(x => x).Skip(1).First();
         _winnerScore = playerRuns.Max() - (secondMaxRuns <= 0 ? 0 : secondMaxRuns);
         // Only the master client reports the match result and disconnected players, so it is sent
         // once per match.
@@ -483,7 +482,7 @@ public class FourPlayerTournamentScoreManager : MonoBehaviour
                     Stadium stadium = SessionManager.GetStadiums().Values.Where(x => x.id.Equals(_socketManager.GetComponent<NetworkManager>()._stadiumId)).First();
 
                     // The local player wins when their lead equals the winner margin. A zero
-                    // margin means every player tied, which is shown as a draw.
+                    // margin means the top score is shared, which is shown as a draw.
                     if (_winnerScore == _players[0]._performance.score)
                     {
                         GameManager.GameManagerObject._winnerImage.SetActive(true);

@@ -198,7 +198,7 @@ public class MultiplayerTests
     }
 
     // J11: a tournament room with three players starts at the timeout, charging the fee and the chosen booster once;
-    // the two top scorers share the win.
+    // the two top scorers share the win, shown as a draw.
     [Fact]
     public void TournamentStartsWithThreeAtTheTimeoutAndPaysTheTopScorers()
     {
@@ -214,11 +214,29 @@ public class MultiplayerTests
         b.ReceiveRemoteRPC("SetGameOver");
         Engine.Run(1f);
 
-        Assert.Equal("YOU WON BY 7 RUNS", Gm._winOrLoseText.text);
+        Assert.Equal("MATCH DRAWN", Gm._winOrLoseText.text);
         Assert.Equal(new[] { 1, 1, 0 }, new[] { Me.wins, Server.Players["uid-Anil"].wins, Server.Players["uid-Bala"].wins });
         FourPlayerTournamentScoreManager t = Gm.GetComponent<FourPlayerTournamentScoreManager>();
         Assert.Equal("800", t._playerToResultMap[a.name]._total.text);
         Assert.NotEqual("800", t._playerToResultMap[b.name]._total.text);
+    }
+
+    // J11: all players level on runs: a draw, and the prize for each.
+    [Fact]
+    public void TournamentWithAllLevelIsDrawn()
+    {
+        ToRoom(SignedIn(), "FourPlayerTournament");
+        PhotonView a = Join("Anil"), b = Join("Bala");
+        WaitForMatch();
+        Score(a, 12);
+        Score(b, 12);
+        Bat(1);
+        a.ReceiveRemoteRPC("SetGameOver");
+        b.ReceiveRemoteRPC("SetGameOver");
+        Engine.Run(1f);
+
+        Assert.Equal("MATCH DRAWN", Gm._winOrLoseText.text);
+        Assert.Equal("800", Gm.GetComponent<FourPlayerTournamentScoreManager>()._playerResults[0]._total.text);
     }
 
     // J20: both players opt in for a rematch; the master creates a new match and the game reloads.

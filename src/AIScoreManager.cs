@@ -252,8 +252,8 @@ public class AIScoreManager : MonoBehaviour
                 waitForOppTextObject.GetComponent<Text>().text = LocalizationService.Instance.GetTextByKey("SUMMARY_WAITING").Replace("\\n", Environment.NewLine) + ballsRemaining;
             }
 
-            // All wickets down ends the innings early. The break skips the _aiBall++ below, yet
-            // the decrement after the loop still runs.
+            // All wickets down ends the innings early. The break skips the _aiBall++ below, so
+            // _aiBall stays at the last ball bowled.
             if (_aiWickets == GameManager.GameManagerObject._totalWickets)
             {
                 _isAIGameOver = true;
@@ -264,7 +264,7 @@ public class AIScoreManager : MonoBehaviour
         }
         // Steps _aiBall back to the last ball actually bowled after the loop overshoots by one on
         // normal completion.
-        _aiBall--;
+        if (_aiBall > GameManager.GameManagerObject._totalOvers * 6) _aiBall--;
         _isAIGameOver = true;
     }
 

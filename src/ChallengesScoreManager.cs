@@ -247,7 +247,7 @@ public class ChallengesScoreManager : MonoBehaviour {
 			}
 			else if (networkManager._acceptedChallengeMatchDetails.player_runs == _performance.runs)
 			{
-				GameManager.GameManagerObject._winOrLoseText.text = "YOU WON THE CHALLENGE";
+				GameManager.GameManagerObject._winOrLoseText.text = LocalizationService.Instance.GetTextByKey("SUMMARY_MATCH_DRAW");
 				GameManager.GameManagerObject._winOrLoseText.gameObject.SetActive(true);
 			}
 			else

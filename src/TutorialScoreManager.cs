@@ -263,7 +263,7 @@ public class TutorialScoreManager : MonoBehaviour
         }
         // Undo the extra increment left after the loop ends normally, so _aiBall is the last ball
         // played.
-        _aiBall--; 
+        if (_aiBall > GameManager.GameManagerObject._totalOvers * 6) _aiBall--; 
         _isAIGameOver = true;
     }
     IEnumerator ShowCommentary()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Assets.GameAssets.Scripts.BOs;
 using Example;
@@ -156,7 +157,7 @@ public class MultiplayerTests
         Assert.Equal("YOU WON BY 12 RUNS", Gm._winOrLoseText.text);
     }
 
-    // J19: an opponent who leaves while the match scene loads: the match starts alone and the pop-up sends the player back.
+    // J19: an opponent who leaves just before the match scene loads: the match starts alone and the pop-up sends the player back.
     [Fact]
     public void OpponentLeavingAsTheMatchLoadsShowsThePopUp()
     {
@@ -177,13 +178,13 @@ public class MultiplayerTests
     [Fact]
     public void BallsLeftUnderACommaDecimalLocale()
     {
-        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         comma.NumberFormat.NumberDecimalSeparator = ",";
         try
         {
             PhotonView rival = TwoPlayerMatch();
-            System.Globalization.CultureInfo.CurrentCulture = comma;
+            CultureInfo.CurrentCulture = comma;
             rival.ReceiveRemoteRPC("UpdateScore", rival.name, 1.3f, 8, 0, 0, 0);
             Bat(1);
             Text waiting = Gm.GetComponent<ScoreManager>()._playerResults[1].transform.Find("WaitingForOpponent").GetComponent<Text>();
@@ -193,7 +194,7 @@ public class MultiplayerTests
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 

@@ -190,9 +190,10 @@ public class LoadingManager : MonoBehaviour
                 if (_waitingTime < 0.0f)
                 {
                     _waitingTime = 0.0f;
+                    _isSearching = false;
                     // When time runs out, a four-player tournament still starts if at least two
                     // players are in the room; otherwise the session is reset and reloaded after 3
-                    // seconds.
+                    // seconds. The search ends here, so this runs once.
                     if (SessionManager._isFourPlayerTournament && PhotonNetwork.room.PlayerCount >= 2)
                     {
                         GameObject networkManager = GameObject.FindWithTag("NetworkManager");
@@ -248,9 +249,9 @@ public class LoadingManager : MonoBehaviour
         }
         else
         {
-            // The additively loaded main menu is hidden every frame until the fade-out shows it
-            // again.
-            if (GameObject.FindWithTag("MainMenu") != null)
+            // The additively loaded main menu is hidden once it is found, until the fade-out shows
+            // it again.
+            if (_mainMenu == null && GameObject.FindWithTag("MainMenu") != null)
             {
                 _mainMenu = GameObject.FindWithTag("MainMenu");
                 _mainMenu.SetActive(false);
@@ -314,9 +315,9 @@ public class LoadingManager : MonoBehaviour
                 if (_isConnecting)
                 {
                     // All of Facebook, Photon and the socket server must be ready. If they aren't,
-                    // a fail check is scheduled for 10 seconds later, and it fires only if the
-                    // profile still hasn't been fetched.
-                    if (FB.IsInitialized && PhotonNetwork.connectedAndReady && SocketManager.IsConnectedToServer && _fillWidth != 0)
+                    // a fail check is scheduled for 10 seconds later, unless one is pending, and it
+                    // fires only if the profile still hasn't been fetched.
+                    if (FB.IsInitialized && PhotonNetwork.connectedAndReady && SocketManager.IsConnectedToServer && _fillWidth > 0)
                     {
                         // A Facebook login needs the player profile and stadiums. A guest needs
                         // only a non-empty stadium list.
@@ -338,9 +339,8 @@ public class LoadingManager : MonoBehaviour
                         if (_isPlayerInfoFetched)
                         {
                             _fillWidth -= _loadingSpeed;
-                            // Once the bar reaches zero, the screen fades out. The `_fillWidth !=
-                            // 0` check stops further updates only if the width lands exactly on
-                            // zero.
+                            // Once the bar reaches zero, the screen fades out. The `_fillWidth >
+                            // 0` check above stops further updates.
                             if (_fillWidth > 0.0f)
                             {
                                 _fillVector.x = _fillWidth;
@@ -354,12 +354,12 @@ public class LoadingManager : MonoBehaviour
                                 StartCoroutine(FadeOut());
                             }
                         }
-                        else {
+                        else if (!IsInvoking("ShowConnectionFailMessage")) {
                             Invoke("ShowConnectionFailMessage", 10.0f);
                         } 
 
                     }
-                    else {
+                    else if (!IsInvoking("ShowConnectionFailMessage")) {
                         Invoke("ShowConnectionFailMessage", 10.0f);
                     }
 

@@ -47,8 +47,7 @@ public class FBManager : MonoBehaviour
     public void FBLogin()
     {
         List<string> permissions = new List<string>();
-        // This adds the permissions as one comma-separated string, not as three list entries.
-        permissions.Add("public_profile, email, user_friends");
+        permissions.AddRange(new[] { "public_profile", "email", "user_friends" });
         FB.LogInWithReadPermissions(permissions, AuthCallBack);
         // Set after the call, so it relies on the callback not running synchronously before this
         // line.

@@ -277,6 +277,10 @@ public class SessionManager : MonoBehaviour
         _shopItems = null;
 
         _leaderboard = null;
+
+        _friends = null;
+        _playerStadiumWarPoints = null;
+        _boosterUpgrades = null;
     }
 
 }

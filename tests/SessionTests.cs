@@ -41,6 +41,30 @@ public class SessionTests
         Assert.True(Engine.RunUntil(Scenes.MenuShown, 60f));
     }
 
+    // J2: the session a lost connection ends leaves no friends or booster upgrades behind; the next one holds its own.
+    [Fact]
+    public void NewSessionAfterALostConnectionHoldsOnlyItsOwnFriendsAndUpgrades()
+    {
+        MenuManager menu = World.StartToMenu();
+        GameServer.Instance.AddPlayer(FBSettings.UserId, FBSettings.UserName);
+        GameServer.Instance.AddPlayer("uid-Asha", "Asha");
+        FBSettings.Friends["uid-Asha"] = "Asha";
+        World.SignUp(menu);
+        Assert.True(Engine.RunUntil(() => SessionManager.GetFriends() != null, 5f));
+        int upgrades = SessionManager.GetBoosterUpgrades().Values.Sum(l => l.Count);
+
+        FBSettings.Friends.Clear(); // Asha is no longer a friend
+        GameServer.Instance.DisconnectAll();
+        NetworkManager network = World.Network();
+        Assert.True(Engine.RunUntil(() => network._popUp.activeSelf, 10f));
+        ClickOk(network);
+        Assert.True(Engine.RunUntil(() => Scenes.MenuShown() && SessionManager.PlayerInfo != null, 60f));
+        Engine.Run(1f);
+
+        Assert.Equal(upgrades, SessionManager.GetBoosterUpgrades().Values.Sum(l => l.Count));
+        Assert.Null(SessionManager.GetFriends());
+    }
+
     // J2 + J36: the broadcast tool's message reaches the game as SERVER_MESSAGE; OK reloads only when asked.
     [Theory]
     [InlineData(false)]
@@ -136,6 +160,7 @@ public class SessionTests
         Assert.Equal(FBSettings.UserName, (string)sent["userName"]);
         Assert.Equal(FBSettings.Email, (string)sent["email"]);
         Assert.Equal(Firebase.Messaging.FirebaseMessaging.LocalToken, (string)sent["notification_token"]);
+        Assert.Equal(new[] { "public_profile", "email", "user_friends" }, AccessToken.CurrentAccessToken.Permissions);
         Assert.Equal(FBSettings.UserName.Split(' ')[0], menu._userName.text);
         Assert.Equal("12,345", menu._zealCoinTextList[0].text);
         Assert.Equal("4", menu._level.text);

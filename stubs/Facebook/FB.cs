@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): logs in the local test identity of FBSettings, answers the Graph paths the game asks from it, and calls back on the next frame.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): logs in the local test identity of FBSettings with the read permissions asked for, answers the Graph paths the game asks from it (email and friends only where granted), and calls back on the next frame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 using System.Web;
 using UnityEngine;
@@ -40,10 +41,13 @@ namespace Facebook.Unity
         public static AccessToken CurrentAccessToken { get; internal set; }
         public string UserId { get; private set; }
         public string TokenString { get; private set; }
+        // The read permissions granted: each entry asked for, by its name.
+        public IEnumerable<string> Permissions { get; private set; }
 
-        internal AccessToken(string userId)
+        internal AccessToken(string userId, IEnumerable<string> permissions)
         {
             UserId = userId;
+            Permissions = new List<string>(permissions ?? new string[0]);
             TokenString = "local-token-" + userId;
         }
     }
@@ -98,7 +102,7 @@ namespace Facebook.Unity
         {
             Answer(callback, () =>
             {
-                AccessToken.CurrentAccessToken = new AccessToken(FBSettings.UserId);
+                AccessToken.CurrentAccessToken = new AccessToken(FBSettings.UserId, permissions);
                 return new Result(new Dictionary<string, object>
                 {
                     { "user_id", FBSettings.UserId },
@@ -116,6 +120,11 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             Answer(callback, () => Graph(query));
+        }
+
+        static bool Granted(string permission)
+        {
+            return AccessToken.CurrentAccessToken.Permissions.Contains(permission);
         }
 
         static Result Graph(string query)
@@ -136,7 +145,7 @@ namespace Facebook.Unity
                 foreach (string field in (args["fields"] ?? "name").Split(','))
                 {
                     if (field == "name") values["name"] = FBSettings.UserName;
-                    if (field == "email" && FBSettings.Email != null) values["email"] = FBSettings.Email;
+                    if (field == "email" && FBSettings.Email != null && Granted("email")) values["email"] = FBSettings.Email;
                 }
             }
             else if (path == "me/picture")
@@ -146,7 +155,7 @@ namespace Facebook.Unity
             else if (path == "me/friends")
             {
                 var data = new List<object>();
-                foreach (var friend in FBSettings.Friends)
+                foreach (var friend in Granted("user_friends") ? FBSettings.Friends : new Dictionary<string, string>())
                 {
                     data.Add(new Dictionary<string, object> { { "name", friend.Value }, { "id", friend.Key } });
                 }

@@ -73,10 +73,13 @@ public class FBManager : MonoBehaviour
         }
         else
         {
-            Analytics.CustomEvent("fbSignUp", new Dictionary<string, object>
+            if (!result.Cancelled)
             {
-                { "signUp", "success" }
-            });
+                Analytics.CustomEvent("fbSignUp", new Dictionary<string, object>
+                {
+                    { "signUp", "success" }
+                });
+            }
 
             if (FB.IsLoggedIn)
             {

@@ -386,7 +386,7 @@ public class NetworkManager : MonoBehaviour
             MenuManager.Instance.StartServerClock(MenuManager.Instance._serverDateTime.AddSeconds(DateTime.Now.Subtract(pauseTime).TotalSeconds));
         }
 
-        if(status && _isAdvertisementBeingShown) //On App focus if Ad is being shown, Handle old callback 
+        if(status && _isAdvertisementBeingShown && MenuManager.Instance != null) //On App focus if Ad is being shown, Handle old callback 
         {
             MenuManager.Instance.HandleShowAdResult("Finished");
         }

@@ -184,7 +184,7 @@ public class SocketManager : MonoBehaviour
         }
         else
         {
-            GetComponent<NetworkManager>().SetLevelGroup(1);
+            GetComponent<NetworkManager>().SetLevelGroup(SessionManager.PlayerInfo == null ? 1 : SessionManager.PlayerInfo.level);
         }
     }
 

@@ -162,7 +162,7 @@ public class SessionManager : MonoBehaviour
             _stadiumsInfo = new Dictionary<string, Stadium>();
         }
 
-        _stadiumsInfo.Add(key, stadium);
+        _stadiumsInfo[key] = stadium;
     }
 
     public static Stadium GetStadiumInfo(string key)

@@ -65,6 +65,27 @@ public class SessionTests
         Assert.Null(SessionManager.GetFriends());
     }
 
+    // J2: a socket that drops and reconnects within seconds (as the socket.io client does) fetches the session again
+    // without error and without the disconnect popup.
+    [Fact]
+    public void ShortSocketDropReconnectsIntoTheSameSession()
+    {
+        MenuManager menu = World.SignUp(World.StartToMenu(() => GameServer.Instance.AddPlayer(FBSettings.UserId, FBSettings.UserName)));
+        List<string> errors = new List<string>();
+        Application.LogCallback keep = (c, s, t) => { if (t == LogType.Exception) errors.Add(c); };
+        Application.logMessageReceived += keep;
+        SocketIOComponent socket = World.Network().GetComponent<SocketManager>().socket;
+        socket.Close();
+        Engine.Run(1f);
+        socket.Connect();
+        Engine.Run(8f);
+        Application.logMessageReceived -= keep;
+
+        Assert.Empty(errors);
+        Assert.False(World.Network()._popUp.activeSelf);
+        Assert.Equal(3, SessionManager.GetStadiums().Count);
+    }
+
     // J2 + J36: the broadcast tool's message reaches the game as SERVER_MESSAGE; OK reloads only when asked.
     [Theory]
     [InlineData(false)]

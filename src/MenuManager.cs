@@ -584,10 +584,12 @@ public class MenuManager : MonoBehaviour
 		_giftSlots[_unlockedGiftSlot - 1].transform.Find("TimerButton").gameObject.SetActive(false);
 		
 		GameObject giftSlotActionButton = _giftSlots[_unlockedGiftSlot-1].transform.Find("OpenButton").gameObject;
-		// AddListener is cumulative. Each call adds one more handler to this button, and every one
-		// opens the same slot.
+		// The slot is read now, not at the tap, as a later unlock changes _unlockedGiftSlot. The
+		// handler of an earlier unlock of this slot is dropped, so one tap opens the gift once.
+		int openedGiftSlot = _unlockedGiftSlot;
+		giftSlotActionButton.GetComponent<Button>().onClick.RemoveAllListeners();
 		giftSlotActionButton.GetComponent<Button>().onClick.AddListener((() => {
-			OpenGift(_unlockedGiftSlot, giftSlotActionButton);
+			OpenGift(openedGiftSlot, giftSlotActionButton);
 		}));
 		giftSlotActionButton.SetActive(true);
 		
@@ -598,6 +600,7 @@ public class MenuManager : MonoBehaviour
 			{
 				_giftSlots[playerGiftSlot.slot - 1].transform.Find(playerGiftSlot.image).gameObject.SetActive(true);
 				var activateGiftActionButton = _giftSlots[playerGiftSlot.slot - 1].transform.Find("UnlockButton").gameObject;
+				activateGiftActionButton.GetComponent<Button>().onClick.RemoveAllListeners();
 				activateGiftActionButton.GetComponent<Button>().onClick
 				                        .AddListener((() => {
 				                        	UnlockGift(playerGiftSlot.slot, activateGiftActionButton);

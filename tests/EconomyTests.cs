@@ -175,7 +175,7 @@ public class EconomyTests
     }
 
     // J31: one gift unlocks at a time on its timer; opening it before the server's clock allows shows the error;
-    // once its time is up it opens, and the rewards are shown and added.
+    // once its time is up it opens, also after another gift has started to unlock, and the rewards are shown and added.
     [Fact]
     public void GiftUnlocksOnItsTimerAndOpensWithItsRewards()
     {
@@ -184,6 +184,7 @@ public class EconomyTests
             p.slots[0].unlock_time = 1;
             p.slots[1].active_gift_id = 2;
             p.slots[1].image = "Silver";
+            p.slots[1].unlock_time = 1;
         });
         menu.LockedPopUp(GameObject.Find("Kits"));
         Transform bronze = menu._giftSlots[0].transform, silver = menu._giftSlots[1].transform;
@@ -196,6 +197,11 @@ public class EconomyTests
 
         Assert.True(Engine.RunUntil(() => bronze.Find("OpenButton").gameObject.activeSelf, 60f), "never openable");
         Assert.True(silver.Find("UnlockButton").gameObject.activeSelf);
+        // Another gift unlocks (one request for one tap); the first gift's open button still opens the first gift.
+        int unlocks = GameServer.Instance.Received.Count(e => e.StartsWith("UNLOCK_GIFT"));
+        silver.Find("UnlockButton").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(unlocks + 1, GameServer.Instance.Received.Count(e => e.StartsWith("UNLOCK_GIFT")));
+        Assert.True(Engine.RunUntil(() => silver.Find("TimerButton").gameObject.activeSelf, 2f));
         long coins = SessionManager.PlayerInfo.zeal_coins;
         Assert.Null(Popup(bronze.Find("OpenButton").GetComponent<Button>().onClick.Invoke));
         menu.TriggerShowCards();

@@ -247,7 +247,8 @@ public class GameServer
                 break;
             case "UNLOCK_GIFT":
                 g = p.slots.FirstOrDefault(x => x.slot == I(d, "slot"));
-                if (g != null && g.active_gift_id != 0 && g.status == "Inactive" && p.slots.All(x => x.status != "Unlocked"))
+                // One gift unlocks at a time; one whose time is up (the game shows it openable) holds back no other.
+                if (g != null && g.active_gift_id != 0 && g.status == "Inactive" && p.slots.All(x => x.status != "Unlocked" || TimeUp(x)))
                 {
                     g.status = "Unlocked";
                     g.activated_time = Now.ToString("s");
@@ -256,9 +257,7 @@ public class GameServer
                 break;
             case "OPEN_GIFT":
                 g = p.slots.FirstOrDefault(x => x.slot == I(d, "slot"));
-                // A few seconds of leeway: the game's own copy of the server clock runs slightly ahead.
-                if (g == null || g.status != "Unlocked" || g.active_gift_id != I(d, "gift_id")
-                    || Now.AddSeconds(5) < DateTime.Parse(g.activated_time, CultureInfo.InvariantCulture).AddMinutes(g.unlock_time))
+                if (g == null || g.status != "Unlocked" || g.active_gift_id != I(d, "gift_id") || !TimeUp(g))
                 {
                     Send(s, "OPENED_GIFT", new JsonObject());
                     break;
@@ -405,6 +404,12 @@ public class GameServer
         q.notifications.Add(n);
         foreach (var x in SignedIn.Where(x => x.Value == uid).ToArray())
             Send(x.Key, "GET_PLAYER_CHALLENGE_NOTIFICATIONS", new JsonObject { ["0"] = JsonSerializer.SerializeToNode(n, Json) });
+    }
+
+    // A few seconds of leeway: the game's own copy of the server clock runs slightly ahead.
+    bool TimeUp(GiftSlot g)
+    {
+        return Now.AddSeconds(5) >= DateTime.Parse(g.activated_time, CultureInfo.InvariantCulture).AddMinutes(g.unlock_time);
     }
 
     void GiveGift(Player p, int giftId)

@@ -874,10 +874,10 @@ public class MenuManager : MonoBehaviour
 		{
 			foreach (ChallengeNotification challengeNotification in SessionManager._playerChallengeNotifications.Values)
 			{
-				// Invitations show only when they are neither open nor declined. Every other
+				// Invitations show only while open, that is not yet answered. Every other
 				// notification type always shows.
 				if (!challengeNotification.notification_type.Equals(ChallengeNotificationType.Invitation.ToString().ToLower()) ||
-				    (challengeNotification._challengeNotificationStatus != ChallengeNotificationStatus.open && challengeNotification._challengeNotificationStatus != ChallengeNotificationStatus.declined))
+				    challengeNotification._challengeNotificationStatus == ChallengeNotificationStatus.open)
 				{
 					GameObject challengeNotificaitonMessageInstance = Instantiate(_challengeMessagePrefab);
 					challengeNotificaitonMessageInstance.transform.SetParent(_challengeNotificationsParent.transform);

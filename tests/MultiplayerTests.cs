@@ -256,7 +256,8 @@ public class MultiplayerTests
                 { "player_wickets", "1" }, { "overs", "2" }, { "challenger_name", name }, { "opponent_name", FBSettings.UserName } }));
     }
 
-    // J26: of two challenges, the player declines one and accepts the other, beats its target and the result is submitted.
+    // J26: two new challenges are offered with accept and decline; the player declines one and accepts the other, beats its
+    // target and the result is submitted.
     [Fact]
     public void ChallengesAreDeclinedOrAcceptedAndPlayed()
     {
@@ -266,6 +267,7 @@ public class MultiplayerTests
         menu.SetChallengeNotifications();
         ChallengeNotification[] n = SessionManager._playerChallengeNotifications.Values.OrderBy(x => x.id).ToArray();
         Transform rows = menu._challengeNotificationsParent.transform;
+        Assert.All(n, x => Assert.True(rows.Find(x.id + "/Accept").gameObject.activeSelf && rows.Find(x.id + "/Decline").gameObject.activeSelf));
         rows.Find(n[0].id.ToString()).Find("Decline").GetComponent<Button>().onClick.Invoke();
         rows.Find(n[1].id.ToString()).Find("Accept").GetComponent<Button>().onClick.Invoke();
         WaitForMatch();

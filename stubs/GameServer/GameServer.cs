@@ -279,12 +279,13 @@ public class GameServer
                     challenger_name = S(d, "challenger_name"), opponent_name = S(d, "opponent_name") };
                 c.match_id = c.id;
                 Challenges[c.id] = c;
-                Notify(c.opponent_id, c, "invitation", "pending", c.challenger_name + " challenged you to beat " + c.player_runs + " runs in " + c.overs + " overs");
+                Notify(c.opponent_id, c, "invitation", "open", c.challenger_name + " challenged you to beat " + c.player_runs + " runs in " + c.overs + " overs");
                 Send(s, "CHALLENGE_MATCH_CREATED", new JsonObject { ["match_id"] = int.Parse(c.id) });
                 break;
             case "GET_CHALLENGE_MATCH_DETAILS":
                 if (!Challenges.TryGetValue(S(d, "challenge_match_id"), out c) || c.status != "Pending") { Send(s, ev, null); break; }
-                foreach (var n in p.notifications.Where(n => n.challenge_match_id.ToString() == c.id && n.status == "pending")) n.status = "open";
+                foreach (var n in p.notifications.Where(n => n.challenge_match_id.ToString() == c.id && n.notification_type == "invitation" && n.status == "open"))
+                    n.status = "pending";
                 Send(s, ev, JsonSerializer.SerializeToNode(c, Json));
                 break;
             case "SUBMIT_CHALLENGE_MATCH_INFO":

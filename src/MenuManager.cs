@@ -521,6 +521,11 @@ public class MenuManager : MonoBehaviour
 		// The clock advances locally one second per tick from the last server time. It does not
 		// ask the server again.
 		_serverDateTime = _serverDateTime.AddSeconds(1);
+		// Past midnight the reset moves on to the next midnight.
+		if (_serverDateTime > _resetTime)
+		{
+			_resetTime = _serverDateTime.Date.AddDays(1);
+		}
 		this._serverClockCoroutine = StartCoroutine("ServerClockTick");
 	}
 
@@ -1253,8 +1258,8 @@ public class MenuManager : MonoBehaviour
 		if (SessionManager._playerChallengeNotifications != null)
 		{
 			_notificationCount.text = string.Empty;
-			// Open invitations and normal notifications are counted only to decide whether a
-			// number shows at all. The number shown is the size of the whole dictionary.
+			// Open invitations and normal notifications are counted, and the number shows only
+			// when there is at least one.
 			int notificationCount = SessionManager._playerChallengeNotifications.Where
 				                         (x => x.Value.notification_type.Equals("invitation") &&
 				                               x.Value._challengeNotificationStatus ==
@@ -1264,7 +1269,7 @@ public class MenuManager : MonoBehaviour
 
 			if (notificationCount > 0)
 			{
-				_notificationCount.text = SessionManager._playerChallengeNotifications.Count.ToString();
+				_notificationCount.text = notificationCount.ToString();
 			}
 		}
 
@@ -2518,7 +2523,7 @@ public class MenuManager : MonoBehaviour
 				                        (x => x.Value.notification_type.Equals("normal")).Count();
 			if (notificationCount > 0)
 			{
-				_notificationCount.text = SessionManager._playerChallengeNotifications.Count.ToString();
+				_notificationCount.text = notificationCount.ToString();
 			}
 		}
 	}

@@ -521,6 +521,11 @@ public class MenuManager : MonoBehaviour
 		// The clock advances locally one second per tick from the last server time. It does not
 		// ask the server again.
 		_serverDateTime = _serverDateTime.AddSeconds(1);
+		// Past midnight the reset moves on to the next midnight.
+		if (_serverDateTime > _resetTime)
+		{
+			_resetTime = _serverDateTime.Date.AddDays(1);
+		}
 		this._serverClockCoroutine = StartCoroutine("ServerClockTick");
 	}
 
@@ -584,10 +589,12 @@ public class MenuManager : MonoBehaviour
 		_giftSlots[_unlockedGiftSlot - 1].transform.Find("TimerButton").gameObject.SetActive(false);
 		
 		GameObject giftSlotActionButton = _giftSlots[_unlockedGiftSlot-1].transform.Find("OpenButton").gameObject;
-		// AddListener is cumulative. Each call adds one more handler to this button, and every one
-		// opens the same slot.
+		// The slot is read now, not at the tap, as a later unlock changes _unlockedGiftSlot. The
+		// handler of an earlier unlock of this slot is dropped, so one tap opens the gift once.
+		int openedGiftSlot = _unlockedGiftSlot;
+		giftSlotActionButton.GetComponent<Button>().onClick.RemoveAllListeners();
 		giftSlotActionButton.GetComponent<Button>().onClick.AddListener((() => {
-			OpenGift(_unlockedGiftSlot, giftSlotActionButton);
+			OpenGift(openedGiftSlot, giftSlotActionButton);
 		}));
 		giftSlotActionButton.SetActive(true);
 		
@@ -598,6 +605,7 @@ public class MenuManager : MonoBehaviour
 			{
 				_giftSlots[playerGiftSlot.slot - 1].transform.Find(playerGiftSlot.image).gameObject.SetActive(true);
 				var activateGiftActionButton = _giftSlots[playerGiftSlot.slot - 1].transform.Find("UnlockButton").gameObject;
+				activateGiftActionButton.GetComponent<Button>().onClick.RemoveAllListeners();
 				activateGiftActionButton.GetComponent<Button>().onClick
 				                        .AddListener((() => {
 				                        	UnlockGift(playerGiftSlot.slot, activateGiftActionButton);
@@ -871,10 +879,10 @@ public class MenuManager : MonoBehaviour
 		{
 			foreach (ChallengeNotification challengeNotification in SessionManager._playerChallengeNotifications.Values)
 			{
-				// Invitations show only when they are neither open nor declined. Every other
+				// Invitations show only while open, that is not yet answered. Every other
 				// notification type always shows.
 				if (!challengeNotification.notification_type.Equals(ChallengeNotificationType.Invitation.ToString().ToLower()) ||
-				    (challengeNotification._challengeNotificationStatus != ChallengeNotificationStatus.open && challengeNotification._challengeNotificationStatus != ChallengeNotificationStatus.declined))
+				    challengeNotification._challengeNotificationStatus == ChallengeNotificationStatus.open)
 				{
 					GameObject challengeNotificaitonMessageInstance = Instantiate(_challengeMessagePrefab);
 					challengeNotificaitonMessageInstance.transform.SetParent(_challengeNotificationsParent.transform);
@@ -1250,8 +1258,8 @@ public class MenuManager : MonoBehaviour
 		if (SessionManager._playerChallengeNotifications != null)
 		{
 			_notificationCount.text = string.Empty;
-			// Open invitations and normal notifications are counted only to decide whether a
-			// number shows at all. The number shown is the size of the whole dictionary.
+			// Open invitations and normal notifications are counted, and the number shows only
+			// when there is at least one.
 			int notificationCount = SessionManager._playerChallengeNotifications.Where
 				                         (x => x.Value.notification_type.Equals("invitation") &&
 				                               x.Value._challengeNotificationStatus ==
@@ -1261,7 +1269,7 @@ public class MenuManager : MonoBehaviour
 
 			if (notificationCount > 0)
 			{
-				_notificationCount.text = SessionManager._playerChallengeNotifications.Count.ToString();
+				_notificationCount.text = notificationCount.ToString();
 			}
 		}
 
@@ -2515,7 +2523,7 @@ public class MenuManager : MonoBehaviour
 				                        (x => x.Value.notification_type.Equals("normal")).Count();
 			if (notificationCount > 0)
 			{
-				_notificationCount.text = SessionManager._playerChallengeNotifications.Count.ToString();
+				_notificationCount.text = notificationCount.ToString();
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Assets.GameAssets.Scripts.BOs;
 using Example;
@@ -144,8 +145,61 @@ public class MultiplayerTests
         Assert.Equal(1, PhotonNetwork.room.PlayerCount);
     }
 
+    // J19: the opponent's game over may come before any of its scores; the match still ends in the player's win.
+    [Fact]
+    public void OpponentsGameOverBeforeItsFirstScoreEndsTheMatch()
+    {
+        ToRoom(SignedIn(), "General");
+        PhotonView rival = Join("Rival");
+        WaitForMatch();
+        rival.ReceiveRemoteRPC("SetGameOver");
+        Bat(1);
+        Assert.Equal("YOU WON BY 12 RUNS", Gm._winOrLoseText.text);
+    }
+
+    // J19: an opponent who leaves just before the match scene loads: the match starts alone and the pop-up sends the player back.
+    [Fact]
+    public void OpponentLeavingAsTheMatchLoadsShowsThePopUp()
+    {
+        var errors = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+        ToRoom(SignedIn(), "General");
+        Join("Rival");
+        Engine.Run(4f);
+        PhotonNetwork.RemoveRemotePlayer(PhotonNetwork.playerList.Last());
+        Application.logMessageReceived += onLog;
+        WaitForMatch();
+        Application.logMessageReceived -= onLog;
+        Assert.Empty(errors);
+        Assert.True(World.Network()._popUp.activeSelf);
+    }
+
+    // J19: with a comma as the decimal separator, the waiting label counts the balls an opponent has left mid-over.
+    [Fact]
+    public void BallsLeftUnderACommaDecimalLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        try
+        {
+            PhotonView rival = TwoPlayerMatch();
+            CultureInfo.CurrentCulture = comma;
+            rival.ReceiveRemoteRPC("UpdateScore", rival.name, 1.3f, 8, 0, 0, 0);
+            Bat(1);
+            Text waiting = Gm.GetComponent<ScoreManager>()._playerResults[1].transform.Find("WaitingForOpponent").GetComponent<Text>();
+            Assert.EndsWith(": 3", waiting.text);
+            rival.ReceiveRemoteRPC("UpdateScore", rival.name, 1.4f, 9, 0, 0, 0);
+            Assert.EndsWith(": 2", waiting.text);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     // J11: a tournament room with three players starts at the timeout, charging the fee and the chosen booster once;
-    // the two top scorers share the win.
+    // the two top scorers share the win, shown as a draw.
     [Fact]
     public void TournamentStartsWithThreeAtTheTimeoutAndPaysTheTopScorers()
     {
@@ -161,11 +215,29 @@ public class MultiplayerTests
         b.ReceiveRemoteRPC("SetGameOver");
         Engine.Run(1f);
 
-        Assert.Equal("YOU WON BY 7 RUNS", Gm._winOrLoseText.text);
+        Assert.Equal("MATCH DRAWN", Gm._winOrLoseText.text);
         Assert.Equal(new[] { 1, 1, 0 }, new[] { Me.wins, Server.Players["uid-Anil"].wins, Server.Players["uid-Bala"].wins });
         FourPlayerTournamentScoreManager t = Gm.GetComponent<FourPlayerTournamentScoreManager>();
         Assert.Equal("800", t._playerToResultMap[a.name]._total.text);
         Assert.NotEqual("800", t._playerToResultMap[b.name]._total.text);
+    }
+
+    // J11: all players level on runs: a draw, and the prize for each.
+    [Fact]
+    public void TournamentWithAllLevelIsDrawn()
+    {
+        ToRoom(SignedIn(), "FourPlayerTournament");
+        PhotonView a = Join("Anil"), b = Join("Bala");
+        WaitForMatch();
+        Score(a, 12);
+        Score(b, 12);
+        Bat(1);
+        a.ReceiveRemoteRPC("SetGameOver");
+        b.ReceiveRemoteRPC("SetGameOver");
+        Engine.Run(1f);
+
+        Assert.Equal("MATCH DRAWN", Gm._winOrLoseText.text);
+        Assert.Equal("800", Gm.GetComponent<FourPlayerTournamentScoreManager>()._playerResults[0]._total.text);
     }
 
     // J20: both players opt in for a rematch; the master creates a new match and the game reloads.
@@ -256,7 +328,8 @@ public class MultiplayerTests
                 { "player_wickets", "1" }, { "overs", "2" }, { "challenger_name", name }, { "opponent_name", FBSettings.UserName } }));
     }
 
-    // J26: of two challenges, the player declines one and accepts the other, beats its target and the result is submitted.
+    // J26: two new challenges are offered with accept and decline; the player declines one and accepts the other, beats its
+    // target and the result is submitted.
     [Fact]
     public void ChallengesAreDeclinedOrAcceptedAndPlayed()
     {
@@ -266,6 +339,7 @@ public class MultiplayerTests
         menu.SetChallengeNotifications();
         ChallengeNotification[] n = SessionManager._playerChallengeNotifications.Values.OrderBy(x => x.id).ToArray();
         Transform rows = menu._challengeNotificationsParent.transform;
+        Assert.All(n, x => Assert.True(rows.Find(x.id + "/Accept").gameObject.activeSelf && rows.Find(x.id + "/Decline").gameObject.activeSelf));
         rows.Find(n[0].id.ToString()).Find("Decline").GetComponent<Button>().onClick.Invoke();
         rows.Find(n[1].id.ToString()).Find("Accept").GetComponent<Button>().onClick.Invoke();
         WaitForMatch();

@@ -247,7 +247,8 @@ public class GameServer
                 break;
             case "UNLOCK_GIFT":
                 g = p.slots.FirstOrDefault(x => x.slot == I(d, "slot"));
-                if (g != null && g.active_gift_id != 0 && g.status == "Inactive" && p.slots.All(x => x.status != "Unlocked"))
+                // One gift unlocks at a time; one whose time is up (the game shows it openable) holds back no other.
+                if (g != null && g.active_gift_id != 0 && g.status == "Inactive" && p.slots.All(x => x.status != "Unlocked" || TimeUp(x)))
                 {
                     g.status = "Unlocked";
                     g.activated_time = Now.ToString("s");
@@ -256,9 +257,7 @@ public class GameServer
                 break;
             case "OPEN_GIFT":
                 g = p.slots.FirstOrDefault(x => x.slot == I(d, "slot"));
-                // A few seconds of leeway: the game's own copy of the server clock runs slightly ahead.
-                if (g == null || g.status != "Unlocked" || g.active_gift_id != I(d, "gift_id")
-                    || Now.AddSeconds(5) < DateTime.Parse(g.activated_time, CultureInfo.InvariantCulture).AddMinutes(g.unlock_time))
+                if (g == null || g.status != "Unlocked" || g.active_gift_id != I(d, "gift_id") || !TimeUp(g))
                 {
                     Send(s, "OPENED_GIFT", new JsonObject());
                     break;
@@ -280,12 +279,13 @@ public class GameServer
                     challenger_name = S(d, "challenger_name"), opponent_name = S(d, "opponent_name") };
                 c.match_id = c.id;
                 Challenges[c.id] = c;
-                Notify(c.opponent_id, c, "invitation", "pending", c.challenger_name + " challenged you to beat " + c.player_runs + " runs in " + c.overs + " overs");
+                Notify(c.opponent_id, c, "invitation", "open", c.challenger_name + " challenged you to beat " + c.player_runs + " runs in " + c.overs + " overs");
                 Send(s, "CHALLENGE_MATCH_CREATED", new JsonObject { ["match_id"] = int.Parse(c.id) });
                 break;
             case "GET_CHALLENGE_MATCH_DETAILS":
                 if (!Challenges.TryGetValue(S(d, "challenge_match_id"), out c) || c.status != "Pending") { Send(s, ev, null); break; }
-                foreach (var n in p.notifications.Where(n => n.challenge_match_id.ToString() == c.id && n.status == "pending")) n.status = "open";
+                foreach (var n in p.notifications.Where(n => n.challenge_match_id.ToString() == c.id && n.notification_type == "invitation" && n.status == "open"))
+                    n.status = "pending";
                 Send(s, ev, JsonSerializer.SerializeToNode(c, Json));
                 break;
             case "SUBMIT_CHALLENGE_MATCH_INFO":
@@ -405,6 +405,12 @@ public class GameServer
         q.notifications.Add(n);
         foreach (var x in SignedIn.Where(x => x.Value == uid).ToArray())
             Send(x.Key, "GET_PLAYER_CHALLENGE_NOTIFICATIONS", new JsonObject { ["0"] = JsonSerializer.SerializeToNode(n, Json) });
+    }
+
+    // A few seconds of leeway: the game's own copy of the server clock runs slightly ahead.
+    bool TimeUp(GiftSlot g)
+    {
+        return Now.AddSeconds(5) >= DateTime.Parse(g.activated_time, CultureInfo.InvariantCulture).AddMinutes(g.unlock_time);
     }
 
     void GiveGift(Player p, int giftId)

@@ -56,7 +56,7 @@ public class AIPlayer {
 		// initialize the indices of the run sequence for the match for every over
 		int start = 0;
 		int end = start + BALLS_PER_OVER;
-		var runSequence = new int[6];
+		var runSequence = new int[BALLS_PER_OVER];
 		// Each over targets the player's integer runs per over plus an offset of -3..3, at least 0:
 		// 180 runs in 20 overs gives 9, so 6 to 12. A total_overs of 0 throws.
 		for (int i = 0; i < _totalOvers; i++) {

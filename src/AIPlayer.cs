@@ -45,11 +45,11 @@ public class AIPlayer {
 	private int GetWicketPosition () {
 		// Draws 0..overs*6. Unset slots already hold 0, so 0 is always rejected and each chosen
 		// index is unique. The retry needs overs*6 to be at least the number of wicket slots.
-		int chance = UnityEngine.Random.Range (0, _totalOvers * BALLS_PER_OVER + 1);
-		if (_wicketSequence.Contains (chance)) {
+		int ballIndex = UnityEngine.Random.Range (0, _totalOvers * BALLS_PER_OVER + 1);
+		if (_wicketSequence.Contains (ballIndex)) {
 			return GetWicketPosition ();
 		} 
-		return chance;
+		return ballIndex;
 	}
 		
 	private void GenerateAIPlayerRuns () {

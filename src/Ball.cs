@@ -493,12 +493,12 @@ public class Ball : MonoBehaviour
         // Aims at a point 10 units above the target, so the arc comes in high enough for the
         // receiver to catch.
         float distance = Vector3.Distance(transform.position, new Vector3(playerPosition.x, playerPosition.y + 10, playerPosition.z));
-        // Projectile range R = v²·sin(2θ)/g, so this value is v² rather than v; the square root is
+        // Projectile range R = v²·sin(2θ)/g, so this value is v²; the square root is
         // taken below. Example: distance 20, angle 45°, gravity 9.8 gives 20 / (1 / 9.8) = 196, so
         // the launch speed is 14.
-        float velocity = distance / (Mathf.Sin(2 * throwAngle * Mathf.Deg2Rad) / _gravityForThrow);
-        Vx = Mathf.Sqrt(velocity) * Mathf.Cos(throwAngle * Mathf.Deg2Rad);
-        Vy = Mathf.Sqrt(velocity) * Mathf.Sin(throwAngle * Mathf.Deg2Rad);
+        float velocitySquared = distance / (Mathf.Sin(2 * throwAngle * Mathf.Deg2Rad) / _gravityForThrow);
+        Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(throwAngle * Mathf.Deg2Rad);
+        Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(throwAngle * Mathf.Deg2Rad);
         // Flight time is the horizontal distance divided by the forward speed; FixedUpdate stops
         // the throw once this much time has passed.
         _flightDuration = distance / Vx;

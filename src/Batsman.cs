@@ -899,8 +899,7 @@ public class Batsman : MonoBehaviour
 
     private void  UpSwipe()
     {
-        // This value is the marker's local z, despite the variable name.
-        float ballPositionX = _bowlingPositionMarkerObject.transform.localPosition.z;
+        float markerZ = _bowlingPositionMarkerObject.transform.localPosition.z;
         if (_isBackFootShot)
         {
             // Defence plays no stroke on the bat, so its shot type is cleared.
@@ -914,16 +913,16 @@ public class Batsman : MonoBehaviour
                 // The threshold is the midpoint between BOWLING_LEFT_WIDE and the batter's local
                 // z. For example, with a wide line at 2 and the batter at 0, it is 1. The
                 // comparison is reversed for the other batting hand.
-                float maxLength = (_bowlingPositionMarker.BOWLING_LEFT_WIDE + gameObject.transform.localPosition.z) / 2;
-                if (ballPositionX > maxLength)
+                float midLine = (_bowlingPositionMarker.BOWLING_LEFT_WIDE + gameObject.transform.localPosition.z) / 2;
+                if (markerZ > midLine)
                     _animator.SetFloat("anim", 0.0f);
                 else
                     _animator.SetFloat("anim", 1.0f);
             }
             else
             {
-                float maxLength = (_bowlingPositionMarker.BOWLING_LEFT_WIDE + gameObject.transform.localPosition.z) / 2;
-                if (ballPositionX < maxLength)
+                float midLine = (_bowlingPositionMarker.BOWLING_LEFT_WIDE + gameObject.transform.localPosition.z) / 2;
+                if (markerZ < midLine)
                     _animator.SetFloat("anim", 0.0f);
                 else
                     _animator.SetFloat("anim", 1.0f);

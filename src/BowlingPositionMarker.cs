@@ -44,10 +44,10 @@ public class BowlingPositionMarker : MonoBehaviour
     // determine line and lenth wrt to batting style, w8d shots and sht ballsallowed or not
     public Vector3 DetermineBowlingMarkerPosition()
     {
-        float lengthZ;
-        float lineX;
-        float maximumLengthZ = BOWLING_GOOD_LENGTH;
-        float minimumLengthZ = BOWLING_STUMP_LENGTH;
+        float leftLine;
+        float rightLine;
+        float maximumLength = BOWLING_GOOD_LENGTH;
+        float minimumLength = BOWLING_STUMP_LENGTH;
         if (isShortAllowed)
         {
             // Int Random.Range excludes its upper bound, so the default 10 draws from 1..10 and a
@@ -56,24 +56,22 @@ public class BowlingPositionMarker : MonoBehaviour
             if (shortBow == 1)
             {
                 // Short balls pitch between -10.05 and -8, just beyond the good-length band.
-                maximumLengthZ = BOWLING_SHORT_LENGTH;
-                minimumLengthZ = BOWLING_GOOD_LENGTH;
+                maximumLength = BOWLING_SHORT_LENGTH;
+                minimumLength = BOWLING_GOOD_LENGTH;
             }
         }
 
-        // lengthZ here holds the second line bound, not a length; both line values feed
-        // Random.Range below.
         if (BatsmanType == BattingStyle.Right)
         {
             if (isWideAllowed)
             {
-                lineX = BOWLING_RIGHT_WIDE;
-                lengthZ = BOWLING_LEFT_EXTREME;
+                rightLine = BOWLING_RIGHT_WIDE;
+                leftLine = BOWLING_LEFT_EXTREME;
             }
             else
             {
-                lineX = BOWLING_RIGHT_STUMP;
-                lengthZ = BOWLING_LEFT_WIDE;
+                rightLine = BOWLING_RIGHT_STUMP;
+                leftLine = BOWLING_LEFT_WIDE;
             }
 
         }
@@ -81,23 +79,23 @@ public class BowlingPositionMarker : MonoBehaviour
         {
             if (isWideAllowed)
             {
-                lineX = BOWLING_RIGHT_EXTREME;
-                lengthZ = BOWLING_LEFT_WIDE;
+                rightLine = BOWLING_RIGHT_EXTREME;
+                leftLine = BOWLING_LEFT_WIDE;
             }
             else
             {
-                lineX = BOWLING_RIGHT_WIDE;
-                lengthZ = BOWLING_LEFT_STUMP;
+                rightLine = BOWLING_RIGHT_WIDE;
+                leftLine = BOWLING_LEFT_STUMP;
             }
         }
         // Float Random.Range is inclusive and accepts its bounds in either order.
-        float actualLengthZ = Random.Range(maximumLengthZ, minimumLengthZ);
+        float length = Random.Range(maximumLength, minimumLength);
         // Balls pitched further than -6.5 get their first line bound narrowed to -0.25; for a
         // right-hander without wides the line then spans -0.25 to 0.5.
-        if (actualLengthZ < -6.5) lineX = -0.25f;
-        float actualLineX = Random.Range(lineX, lengthZ);
+        if (length < -6.5) rightLine = -0.25f;
+        float line = Random.Range(rightLine, leftLine);
         // Length goes into x and line into z of the returned position.
-        return new Vector3(actualLengthZ, transform.position.y, actualLineX);
+        return new Vector3(length, transform.position.y, line);
     }
 
     //swing determination

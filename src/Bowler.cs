@@ -39,7 +39,7 @@ public class Bowler : MonoBehaviour
     private bool throwBall;
     private GameObject _batsman;
     private Batsman _batsmanScript;
-    private WicketKeeper _wickerKeeperScript;
+    private WicketKeeper _wicketKeeperScript;
     private FieldingControl _fieldingControl;
     private BowlingPositionMarker _bowlingPositionMarkerScript;
     private int _runAnimationCounter;
@@ -72,7 +72,7 @@ public class Bowler : MonoBehaviour
         // Get components
         _batsman = GameObject.FindGameObjectWithTag("Striker");
         _batsmanScript = _batsman.GetComponent<Batsman>();
-        _wickerKeeperScript = GameObject.FindGameObjectWithTag("WicketKeeper").GetComponent<WicketKeeper>();
+        _wicketKeeperScript = GameObject.FindGameObjectWithTag("WicketKeeper").GetComponent<WicketKeeper>();
         _fieldingControl = GameObject.FindWithTag("FieldingController").GetComponent<FieldingControl>();
         // The bowler joins the fielders once the batsman and keeper references are in place.
         _fieldingControl.AddBowlerAsFielder(GetComponent<Fielder>());
@@ -119,7 +119,7 @@ public class Bowler : MonoBehaviour
         _batsmanScript.UpdateAnimation("getready", true);
         GameManager.GameManagerObject._nonStriker.GetComponent<NonStriker>().SwitchToAlert();
         yield return new WaitForSeconds(1.5f);
-        _wickerKeeperScript.UpdateAnimation("movetoready");
+        _wicketKeeperScript.UpdateAnimation("movetoready");
         _fieldingControl.GetReady(_batsman);
         GameManager.GameManagerObject._bowlingShot2.SetActive(true);
         // Setting the initial animations of bowler and batsman

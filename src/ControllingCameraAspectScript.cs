@@ -8,7 +8,7 @@ public class ControllingCameraAspectScript : MonoBehaviour
 		// below, and wider ones get bars at the sides.
 		float targetaspect = 16.0f / 9.0f;
 
-		float windowaspect = (float)Screen.width / (float)Screen.height;
+		float windowaspect = (float)Screen.width / Screen.height;
 		// For example, a 4:3 screen gives 1.333 / 1.778 = 0.75, so the camera uses 75% of the
 		// height with a 12.5% band top and bottom.
 		float scaleheight = windowaspect / targetaspect;

@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour
         SetPower(0);
         _wicketKeeper.GetComponent<WicketKeeper>().Ball = _ball;
         _fieldingControl.SetBall(_ball);
-        GameObject.Find("WicketKeeperCollectTarget").GetComponent<WicketKeeperCollectPosition>().BallTranform = _ball.transform;
+        GameObject.Find("WicketKeeperCollectTarget").GetComponent<WicketKeeperCollectPosition>().BallTransform = _ball.transform;
 
         if(_isTutorialMatch)
         {

@@ -199,10 +199,10 @@ public class WicketKeeper : MonoBehaviour
                 // during a catch.
                 StopMoving();
                 GameManager.GameManagerObject.SwitchTarget(this.transform);
-                // This is the world position despite the name. Y is zeroed so the matched root
-                // stays on the ground.
-                Vector3 _ballLocalPosition = Ball.transform.position;
-                _ballLocalPosition.y = 0f;
+                // The ball's world position with Y zeroed, so the matched root stays on the
+                // ground.
+                Vector3 _ballGroundPosition = Ball.transform.position;
+                _ballGroundPosition.y = 0f;
 
                 // catchblend only ever gets whole numbers from UpdateAnimation's int argument, so
                 // the exact float comparisons below hold. A value that matches no branch never
@@ -263,16 +263,16 @@ public class WicketKeeper : MonoBehaviour
                         // The root goes 0.5 behind the ball and 0.8 to the side: left for blend 1,
                         // right for 11. Example: keeper faces +z, right is +x, ball at (2,0,10).
                         // Blend 1 gives a target of (1.2,0,9.5).
-                        _ballLocalPosition += this.transform.forward * -0.5f;
+                        _ballGroundPosition += this.transform.forward * -0.5f;
                         if (_catchBlendValue == 1f)
-                            _ballLocalPosition += this.transform.right * -0.8f;
+                            _ballGroundPosition += this.transform.right * -0.8f;
                         else
-                            _ballLocalPosition += this.transform.right * .8f;
+                            _ballGroundPosition += this.transform.right * .8f;
                         // Warps the root onto the offset point over the first 25% of the clip,
                         // with full position and rotation weight. The target rotation is the
                         // keeper's own, so facing does not change. The flag keeps this to one call
                         // per delivery.
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -301,10 +301,10 @@ public class WicketKeeper : MonoBehaviour
                     if (!_isMatchTargetCompleted)
                     {
                         if (_catchBlendValue == 12f)
-                            _ballLocalPosition += this.transform.right * -1.8f;
+                            _ballGroundPosition += this.transform.right * -1.8f;
                         else
-                            _ballLocalPosition += this.transform.right * 1.8f;
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                            _ballGroundPosition += this.transform.right * 1.8f;
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -357,12 +357,12 @@ public class WicketKeeper : MonoBehaviour
                     #region If this did not work as per your requirement make the following edit then enable the Attacker_Caught event in the animation and reset this region
                     if (!_isMatchTargetCompleted)
                     {
-                        _ballLocalPosition += this.transform.forward * -0.6f;
+                        _ballGroundPosition += this.transform.forward * -0.6f;
                         if (_catchBlendValue == 5f)
-                            _ballLocalPosition += this.transform.right * -0.5f;
+                            _ballGroundPosition += this.transform.right * -0.5f;
                         else
-                            _ballLocalPosition += this.transform.right * .5f;
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                            _ballGroundPosition += this.transform.right * .5f;
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -390,12 +390,12 @@ public class WicketKeeper : MonoBehaviour
                     #region If this did not work as per your requirement make the following edit then enable the Attacker_Caught event in the animation and reset this region
                     if (!_isMatchTargetCompleted)
                     {
-                        _ballLocalPosition += this.transform.forward * -0.2f;
+                        _ballGroundPosition += this.transform.forward * -0.2f;
                         if (_catchBlendValue == 9f)
-                            _ballLocalPosition += this.transform.right * -1.8f;
+                            _ballGroundPosition += this.transform.right * -1.8f;
                         else if (_catchBlendValue == 10f)
-                            _ballLocalPosition += this.transform.right * 1.8f;
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                            _ballGroundPosition += this.transform.right * 1.8f;
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -442,14 +442,14 @@ public class WicketKeeper : MonoBehaviour
                     #region If this did not work as per your requirement make the following edit then enable the Attacker_Caught event in the animation and reset this region
                     if (!_isMatchTargetCompleted)
                     {
-                        _ballLocalPosition += this.transform.forward * -0.6f;
+                        _ballGroundPosition += this.transform.forward * -0.6f;
                         // The sides are the reverse of the 5/6 branch: 15 shifts left and 14
                         // shifts right.
                         if (_catchBlendValue == 15f)
-                            _ballLocalPosition += this.transform.right * -0.5f;
+                            _ballGroundPosition += this.transform.right * -0.5f;
                         else
-                            _ballLocalPosition += this.transform.right * .5f;
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                            _ballGroundPosition += this.transform.right * .5f;
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -477,12 +477,12 @@ public class WicketKeeper : MonoBehaviour
                     #region If this did not work as per your requirement make the following edit then enable the Attacker_Caught event in the animation and reset this region
                     if (!_isMatchTargetCompleted)
                     {
-                        _ballLocalPosition += this.transform.forward * -0.5f;
+                        _ballGroundPosition += this.transform.forward * -0.5f;
                         if (_catchBlendValue == 16f)
-                            _ballLocalPosition += this.transform.right * -1f;
+                            _ballGroundPosition += this.transform.right * -1f;
                         else
-                            _ballLocalPosition += this.transform.right * 1f;
-                        _animator.MatchTarget(_ballLocalPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
+                            _ballGroundPosition += this.transform.right * 1f;
+                        _animator.MatchTarget(_ballGroundPosition, this.transform.rotation, AvatarTarget.Root, new MatchTargetWeightMask(Vector3.one, 1.0f), 0f, 0.25f);
                         _isMatchTargetCompleted = true;
                     }
                     #endregion
@@ -625,7 +625,7 @@ class WicketKeeperCollectPosition : MonoBehaviour
     /// <summary>
     /// Must be set before the keeper starts moving, or FixedUpdate throws.
     /// </summary>
-    public Transform BallTranform { private get; set; }
+    public Transform BallTransform { private get; set; }
     /// <summary>
     /// Updates only while the keeper is moving, so the point and side flags freeze on arrival.
     /// Runout reads them in that frozen state.
@@ -639,14 +639,14 @@ class WicketKeeperCollectPosition : MonoBehaviour
         if (_wicketKeeperScript._isKeeperMoving)
         {
             //if position is on left side
-            if ((BallTranform.localPosition.z > _leftDirectionFlag))
+            if ((BallTransform.localPosition.z > _leftDirectionFlag))
             {
                 this.transform.localPosition = _positionLeftSideShots;
                 _rightSide = false;
                 _leftSide = true;
             }
             // if position is on right side
-            else if ((BallTranform.localPosition.z < _rightDirectionFlag))
+            else if ((BallTransform.localPosition.z < _rightDirectionFlag))
             {
                 this.transform.localPosition = _positionRightSideShots;
                 _rightSide = true;

@@ -874,20 +874,20 @@ public class GameManager : MonoBehaviour
             GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.35f;
         else if (level == 1)
         {
-            int level1BoostLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("1")];
+            int boosterLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("1")];
             // Each booster level adds 0.01 to the base. For example, booster level 5 gives 0.4 +
             // 0.05 = 0.45. Level 0 always gives the base power of 0.35.
-            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.4f + (level1BoostLevel * 0.01f);
+            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.4f + (boosterLevel * 0.01f);
         }
         else if (level == 2)
         {
-            int level1BoostLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("2")];
-            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.5f + (level1BoostLevel * 0.01f);
+            int boosterLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("2")];
+            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.5f + (boosterLevel * 0.01f);
         }
         else if (level == 3)
         {
-            int level1BoostLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("3")];
-            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.6f + (level1BoostLevel * 0.01f);
+            int boosterLevel = SessionManager.PlayerInfo.boosterLevels[Convert.ToInt32("3")];
+            GameObject.Find("Bat").GetComponent<Bat>()._batPower = 0.6f + (boosterLevel * 0.01f);
         }
 
     }

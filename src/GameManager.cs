@@ -386,7 +386,7 @@ public class GameManager : MonoBehaviour
                     if (_powerPlayBallCount == 0)
                     {
                         _isPowerPlayActive = false;
-                        _fieldingControl.SetFielderPositions(Convert.ToInt32(_fieldingSetup[_currentOver]), false);
+                        _fieldingControl.SetFielderPositions(_fieldingSetup[_currentOver], false);
                         DeactivateBooster("4");
                     }
                     else
@@ -600,7 +600,7 @@ public class GameManager : MonoBehaviour
             _currentOver++;
             if (!_isPowerPlayActive && _currentOver != _totalOvers)
             {
-                _fieldingControl.SetFielderPositions(Convert.ToInt32(_fieldingSetup[_currentOver]), false);
+                _fieldingControl.SetFielderPositions(_fieldingSetup[_currentOver], false);
             }
             _ballsPlayed = 0;
             _isOverOnGoing = false;

@@ -7,7 +7,7 @@ public class FieldingSetupsInspectorTarget : MonoBehaviour {
     public int fieldingSetupId;
 
     public void AddFieldingSetup() {
-        FieldingSetup fieldingSetup = gameObject.AddComponent<FieldingSetup>() as FieldingSetup;
+        FieldingSetup fieldingSetup = gameObject.AddComponent<FieldingSetup>();
         fieldingSetup.GenerateFielderPositions();
     }
 

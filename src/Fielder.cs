@@ -329,8 +329,7 @@ public class Fielder : MonoBehaviour
             {
                 if (!isCatchCalled)
                 {
-                    int activeFielderCount = 0;
-                    activeFielderCount = _controller.GetActiveFielderCount();
+                    int activeFielderCount = _controller.GetActiveFielderCount();
                     // With more than two fielders active, this one yields.
                     if (activeFielderCount > 2)
                     {

@@ -102,9 +102,7 @@ public class FieldingControl : MonoBehaviour {
 	}
 
 	public int GetActiveFielderCount () {
-		int activeFielders = _fielders.Where(x => x._isActive).Count ();
-
-		return activeFielders;
+		return _fielders.Where(x => x._isActive).Count ();
 	}
 
 	public string GetNearestFielder () {

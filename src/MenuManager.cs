@@ -1125,8 +1125,7 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void UpdateRank()
 	{
-		String rank = SessionManager.PlayerInfo.rank.ToString();
-		_rank.text = rank;
+		_rank.text = SessionManager.PlayerInfo.rank.ToString();
 	}
 
 	/// <summary>
@@ -1708,9 +1707,9 @@ public class MenuManager : MonoBehaviour
 							leaderboardPlayer.transform.Find("ProfilePic").GetComponent<Image>().sprite = SessionManager.PlayerInfo.currentDP;
 						}
 
-						leaderboardPlayer.transform.Find("ScoreHolder").Find("Score").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
-						leaderboardPlayer.transform.Find("RankHolder").Find("Rank").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
-						leaderboardPlayer.transform.Find("Name").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("ScoreHolder").Find("Score").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("RankHolder").Find("Rank").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("Name").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
 						
 						leaderboardPlayer.transform.Find("View").GetComponent<Button>().onClick.RemoveAllListeners();
 						leaderboardPlayer.transform.Find("View").GetComponent<Button>().onClick.AddListener((() =>
@@ -1847,18 +1846,18 @@ public class MenuManager : MonoBehaviour
 							                                                                   .Find("ScoreHolder")
 							                                                                   .Find("Score")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 							                                                  leaderboardPlayer.transform
 							                                                                   .Find("RankHolder")
 							                                                                   .Find("Rank")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 							                                                  leaderboardPlayer.transform
 							                                                                   .Find("Name")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 						                                                  }
 					                                                  }

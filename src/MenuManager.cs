@@ -442,9 +442,9 @@ public class MenuManager : MonoBehaviour
 			// new one is built, so the socket state starts over as disconnected.
 			SocketManager.IsConnectedToServer = false;
 			DestroyImmediate(_networkManager);
-			var _playerList = GameObject.Find("PlayerList");
-			if(_playerList)
-				DestroyImmediate(_playerList);
+			var playerList = GameObject.Find("PlayerList");
+			if(playerList)
+				DestroyImmediate(playerList);
 			this._networkManager = Instantiate(this._networkManagerPrefab);
 			this._networkManager.GetComponent<PhotonView>().viewID = 7;
 		}
@@ -1156,9 +1156,9 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void UpdateTotalWarPoints()
 	{
-		foreach (var winPointText in _warPointsTextList)
+		foreach (var warPointsText in _warPointsTextList)
 		{
-			winPointText.text = SessionManager.PlayerInfo.total_war_points.ToString();
+			warPointsText.text = SessionManager.PlayerInfo.total_war_points.ToString();
 		}
 	}
 

@@ -105,14 +105,14 @@ public class SessionManager : MonoBehaviour
         return _leaderboard;
     }
 
-    public static void AddProduct(int key, Product booster)
+    public static void AddProduct(int key, Product product)
     {
         if (_products == null)
         {
             _products = new Dictionary<int, Product>();
         }
 
-        _products.Add(key, booster);
+        _products.Add(key, product);
     }
 
     public static Dictionary<int, Product> GetProducts()

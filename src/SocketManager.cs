@@ -11,7 +11,7 @@ using Firebase.Messaging;
 
 public class SocketManager : MonoBehaviour
 {
-    public delegate void AICallback(PlayerInfo aiPLayerInfo);
+    public delegate void AICallback(PlayerInfo aiPlayerInfo);
     public delegate void InitiatePurchaseCallback(bool status);
     public delegate void BoosterUpgradeCallback(bool status);
     public delegate void FetchDailyLeaderboardCallback(PlayerInfo[] playerInfoList);
@@ -386,14 +386,14 @@ public class SocketManager : MonoBehaviour
 
                 try
                 {
-                    JSONObject r = socketIOEvent.data.GetField(key);
-                    if (rewards.ContainsKey(r.GetField("product_id").ToString()))
+                    JSONObject reward = socketIOEvent.data.GetField(key);
+                    if (rewards.ContainsKey(reward.GetField("product_id").ToString()))
                     {
-                        rewards[r.GetField("product_id").ToString()] = rewards[r.GetField("product_id").ToString()] + Convert.ToInt32(r.GetField("units").ToString());
+                        rewards[reward.GetField("product_id").ToString()] = rewards[reward.GetField("product_id").ToString()] + Convert.ToInt32(reward.GetField("units").ToString());
                     }
                     else
                     {
-                        rewards[r.GetField("product_id").ToString()] = Convert.ToInt32(r.GetField("units").ToString());
+                        rewards[reward.GetField("product_id").ToString()] = Convert.ToInt32(reward.GetField("units").ToString());
                     }
                 }
                 catch (Exception e)

@@ -352,9 +352,9 @@ public class NetworkManager : MonoBehaviour
     /// Losing focus records the time and stops the menu server clock; regaining it either forces a
     /// reconnect after a long pause or restarts the clock advanced by the time away.
     /// </summary>
-    void OnApplicationFocus(bool status)
+    void OnApplicationFocus(bool hasFocus)
     {
-        if (!status)
+        if (!hasFocus)
         {
             pauseTime = DateTime.Now;
 
@@ -367,7 +367,7 @@ public class NetworkManager : MonoBehaviour
         // since those take focus away on purpose.
         if(PhotonNetwork.connected && Application.isMobilePlatform && !FBManager._isLoggingIn && !_isAdvertisementBeingShown && !_isFBScreenEnabled && !_isInAppPurchaseBeingDone)
         {
-            if (status)
+            if (hasFocus)
             {
                 DateTime currenttime = DateTime.Now;
                 TimeSpan diff = currenttime.Subtract(pauseTime);
@@ -381,12 +381,12 @@ public class NetworkManager : MonoBehaviour
             }
         }
 
-        if(status && MenuManager.Instance != null && MenuManager.Instance._serverClockCoroutine != null)
+        if(hasFocus && MenuManager.Instance != null && MenuManager.Instance._serverClockCoroutine != null)
         {
             MenuManager.Instance.StartServerClock(MenuManager.Instance._serverDateTime.AddSeconds(DateTime.Now.Subtract(pauseTime).TotalSeconds));
         }
 
-        if(status && _isAdvertisementBeingShown && MenuManager.Instance != null) //On App focus if Ad is being shown, Handle old callback 
+        if(hasFocus && _isAdvertisementBeingShown && MenuManager.Instance != null) //On App focus if Ad is being shown, Handle old callback 
         {
             MenuManager.Instance.HandleShowAdResult("Finished");
         }

@@ -158,14 +158,14 @@ public class FBManager : MonoBehaviour
         else
         {
             Debug.Log("https://graph.facebook.com/" + AccessToken.CurrentAccessToken.UserId + "/picture?type=square&height=128&width=128");
-            WWW url = new WWW("https://graph.facebook.com/" + AccessToken.CurrentAccessToken.UserId + "/picture?type=square&height=128&width=128");
+            WWW request = new WWW("https://graph.facebook.com/" + AccessToken.CurrentAccessToken.UserId + "/picture?type=square&height=128&width=128");
 
-            yield return url;
+            yield return request;
 
             PlayerPrefs.SetString("filename", "profile_pic");
 
 
-            byte[] bytes = url.texture.EncodeToPNG();
+            byte[] bytes = request.texture.EncodeToPNG();
 
             string filePath = System.IO.Path.Combine(Application.persistentDataPath, "profile_pic.png");
 

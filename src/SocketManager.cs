@@ -638,8 +638,7 @@ public class SocketManager : MonoBehaviour
 
         Debug.Log(socketIOEvent.data.GetField("server_time").ToString());
         string serverTime = Utility.JSONToString(socketIOEvent.data.GetField("server_time").ToString(), "\"");
-        DateTime dt = DateTime.Parse(Utility.JSONToString(socketIOEvent.data.GetField("server_time").ToString(), "\""));
-        SessionManager._receivedServerDateTime = dt;
+        SessionManager._receivedServerDateTime = DateTime.Parse(serverTime);
         MenuManager.Instance.ShowDailyRewardPanel();
     }
 

@@ -369,8 +369,7 @@ public class NetworkManager : MonoBehaviour
         {
             if (hasFocus)
             {
-                DateTime currenttime = DateTime.Now;
-                TimeSpan diff = currenttime.Subtract(pauseTime);
+                TimeSpan diff = DateTime.Now.Subtract(pauseTime);
                 // Away for longer than PAUSE_INTERVAL, 15 seconds by default, the session is
                 // dropped and the game returns to Loading; the return skips restarting the clock.
                 if (diff.TotalSeconds > PAUSE_INTERVAL)

@@ -269,8 +269,8 @@ public class LoadingManager : MonoBehaviour
                 }
 
                 // With LOADING_MAX_VALUE 0.8, connecting starts once the bar has shrunk to 20% of
-                // its width. Later thresholds at 36%, 52%, 68% and 84% remain remove overlay
-                // images one by one.
+                // its width. Earlier thresholds, at 84%, 68%, 52% and 36% of it left, remove the
+                // overlay images one by one.
                 if (!_isConnecting && _fillWidth <= _startingWidth * (1.0f - (1.0f * LOADING_MAX_VALUE)))
                 {
                     Debug.Log("Connecting");

@@ -442,9 +442,9 @@ public class MenuManager : MonoBehaviour
 			// new one is built, so the socket state starts over as disconnected.
 			SocketManager.IsConnectedToServer = false;
 			DestroyImmediate(_networkManager);
-			var _playerList = GameObject.Find("PlayerList");
-			if(_playerList)
-				DestroyImmediate(_playerList);
+			var playerList = GameObject.Find("PlayerList");
+			if(playerList)
+				DestroyImmediate(playerList);
 			this._networkManager = Instantiate(this._networkManagerPrefab);
 			this._networkManager.GetComponent<PhotonView>().viewID = 7;
 		}
@@ -1125,8 +1125,7 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void UpdateRank()
 	{
-		String rank = SessionManager.PlayerInfo.rank.ToString();
-		_rank.text = rank;
+		_rank.text = SessionManager.PlayerInfo.rank.ToString();
 	}
 
 	/// <summary>
@@ -1157,9 +1156,9 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void UpdateTotalWarPoints()
 	{
-		foreach (var winPointText in _warPointsTextList)
+		foreach (var warPointsText in _warPointsTextList)
 		{
-			winPointText.text = SessionManager.PlayerInfo.total_war_points.ToString();
+			warPointsText.text = SessionManager.PlayerInfo.total_war_points.ToString();
 		}
 	}
 
@@ -1708,9 +1707,9 @@ public class MenuManager : MonoBehaviour
 							leaderboardPlayer.transform.Find("ProfilePic").GetComponent<Image>().sprite = SessionManager.PlayerInfo.currentDP;
 						}
 
-						leaderboardPlayer.transform.Find("ScoreHolder").Find("Score").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
-						leaderboardPlayer.transform.Find("RankHolder").Find("Rank").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
-						leaderboardPlayer.transform.Find("Name").GetComponent<Text>().color = (Color32)new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("ScoreHolder").Find("Score").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("RankHolder").Find("Rank").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
+						leaderboardPlayer.transform.Find("Name").GetComponent<Text>().color = new Color32(255, 172, 23, 255);
 						
 						leaderboardPlayer.transform.Find("View").GetComponent<Button>().onClick.RemoveAllListeners();
 						leaderboardPlayer.transform.Find("View").GetComponent<Button>().onClick.AddListener((() =>
@@ -1847,18 +1846,18 @@ public class MenuManager : MonoBehaviour
 							                                                                   .Find("ScoreHolder")
 							                                                                   .Find("Score")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 							                                                  leaderboardPlayer.transform
 							                                                                   .Find("RankHolder")
 							                                                                   .Find("Rank")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 							                                                  leaderboardPlayer.transform
 							                                                                   .Find("Name")
 							                                                                   .GetComponent<Text>()
-							                                                                   .color = (Color32) new
+							                                                                   .color = new
 								                                                  Color32(255, 172, 23, 255);
 						                                                  }
 					                                                  }

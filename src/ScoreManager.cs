@@ -100,7 +100,7 @@ public class ScoreManager : MonoBehaviour
                     _playerScorePanels[1].transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite =
                         Sprite.Create(_players[1]._playerImage, new Rect(0, 0, 128, 128), new Vector2());
                     _playerResults[1]._playerPic.GetComponent<Image>().sprite =
-                        Sprite.Create(_players[1]._playerImage, new Rect(0, 0, 128, 128), new Vector2()); ;
+                        Sprite.Create(_players[1]._playerImage, new Rect(0, 0, 128, 128), new Vector2());
                 }
             }
             else
@@ -149,7 +149,7 @@ public class ScoreManager : MonoBehaviour
         _players[0]._performance.sixes = sixes;
         _players[0]._performance.runs += runs - wicketPenalty;
         _players[0]._performance.runs = _players[0]._performance.runs >= 0 ? _players[0]._performance.runs : 0;
-        _players[0]._performance.over = (float)over + ((float)balls / 10);
+        _players[0]._performance.over = over + ((float)balls / 10);
 
         _playerScorePanels[0].transform.GetChild(1).GetChild(2).GetComponent<Text>().text = _players[0]._performance.over.ToString();
         _playerScorePanels[0].transform.GetChild(1).GetChild(3).GetComponent<Text>().text = _players[0]._performance.runs + "/" + _players[0]._performance.wickets;
@@ -458,9 +458,9 @@ public class ScoreManager : MonoBehaviour
 
     public void ShareOnFB()
     {
-        var token = _players[0]._playerName + " crushed the opponent with +" + _winnerScore + " score in CricWars";
+        var title = _players[0]._playerName + " crushed the opponent with +" + _winnerScore + " score in CricWars";
         var caption = _players[0]._playerName + " hit " + _players[0]._performance.runs + " runs in " + _players[0]._performance.over + " overs with " + _players[0]._performance.wickets + " wickets";
-        _socketManager.GetComponent<FBManager>().Share(token, caption);
+        _socketManager.GetComponent<FBManager>().Share(title, caption);
     }
 
     public void ReadyForRematch()

@@ -372,16 +372,16 @@ public class AIScoreManager : MonoBehaviour
         _winnerScore = _performance.score < 0 ? _aiTotalRuns - _performance.runs : _performance.score;
         if (_matchInfo != null)
         {
-            var w = new string[1];
+            var winnerIds = new string[1];
             if (_performance.score > 0)
-                w[0] = _performance.player_id;
+                winnerIds[0] = _performance.player_id;
             else if (_performance.score == 0)
-                w = new string[2] { _performance.player_id, _aiPlayer._aiPlayerInfo.id };
+                winnerIds = new string[2] { _performance.player_id, _aiPlayer._aiPlayerInfo.id };
             else
-                w[0] = _aiPlayer._aiPlayerInfo.id;
+                winnerIds[0] = _aiPlayer._aiPlayerInfo.id;
 
             _matchInfo.player_ids = new string[2] { _performance.player_id, _aiPlayer._aiPlayerInfo.id };
-            _matchInfo.winner_player_ids = w;
+            _matchInfo.winner_player_ids = winnerIds;
             _matchInfo.winner_score = _winnerScore;
             _socketManager.SubmitMatchInformation(_matchInfo);
             _socketManager.SubmitPerformanceInformation(_performance);

@@ -357,10 +357,8 @@ public class AIScoreManager : MonoBehaviour
     public void FinishMatchAbruptly()
     {
         StopCoroutine(GameManager.GameManagerObject._updateAIScoreCoroutine);
-        var aiCurrRuns = _runs;
-        var aiCurrWickets = _wicketSequence;
-        int aiWicketsLost = aiCurrWickets.Where(x => x > 0).Count();
-        _aiTotalRuns = aiCurrRuns.Sum() - (aiWicketsLost * WICKET_PENALTY);
+        int aiWicketsLost = _wicketSequence.Where(x => x > 0).Count();
+        _aiTotalRuns = _runs.Sum() - (aiWicketsLost * WICKET_PENALTY);
         _performance.score = GetScoreDifference();
         SubmitMatchInfo();
     }

@@ -127,8 +127,7 @@ namespace Assets.GameAssets.Scripts.BOs {
                         PlayerPrefs.GetString("filename") + ".png");
                     data = File.ReadAllBytes(filePath);
                     if (data != null && data.Length > 0) {
-                        Texture2D tex = null;
-                        tex = new Texture2D(1024, 1024);
+                        Texture2D tex = new Texture2D(1024, 1024);
                         tex.LoadImage(data);
                         _playerImage = tex;
                     }

@@ -148,7 +148,7 @@ public class ChallengesScoreManager : MonoBehaviour {
 		_performance.runs = _performance.runs >= 0 ? _performance.runs : 0;
 		// Encodes overs as over.balls for display. For example, over 4 and 3 balls gives 4.3.
 		// balls / 10f is float division, so integer truncation does not occur.
-		_performance.over = (over) + ((float)(balls / 10f));
+		_performance.over = over + balls / 10f;
 		_playerScorePanels[0].transform.GetChild(1).GetChild(2).GetComponent<Text>().text = _performance.over.ToString();
 		_playerScorePanels[0].transform.GetChild(1).GetChild(3).GetComponent<Text>().text = _performance.runs + "/" + _performance.wickets;
 

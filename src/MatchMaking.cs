@@ -57,7 +57,7 @@ public class MatchMaking : MonoBehaviour
 
     private void JoinRandom()
     {
-        ExitGames.Client.Photon.Hashtable roomProps = new ExitGames.Client.Photon.Hashtable()
+        Hashtable roomProps = new Hashtable()
         {
             {"id", SessionManager._selectedGame.Id},
         };

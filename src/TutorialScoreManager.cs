@@ -85,8 +85,7 @@ public class TutorialScoreManager : MonoBehaviour
 
             _playerResults[1]._playerName.text = aiPlayer.name;
             _playerResults[1]._playerLevel.text = aiPlayer.level.ToString();
-            // The two trailing arguments are passed to AIPlayer as given; their meaning lives in
-            // AIPlayer.
+            // The tutorial opponent's innings is planned for one over and one wicket.
             _aiPlayer = new AIPlayer(aiPlayer, 1, 1);
         }
     }
